@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class OldIphoneBalance : MonoBehaviour {
+	public Vector3 newPosition;
+	public GameObject iPhoneBalanceObject;
+	public float balancePosY;
+}
