@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// ドラッグで動かすマップのカメラ
+public class TouchMove : MonoBehaviour {
+	public Camera camera;
+}

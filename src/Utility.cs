@@ -1,0 +1,5 @@
+public static class Utility {
+	public static bool Japanese {
+		get { return MainManager.Japanese(); }
+	}
+}

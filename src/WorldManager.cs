@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Stage numbers and stars of the normal or difficult stages.
+/// </summary>
+public static class WorldManager {
+	public enum Mode {
+		Normal,
+		Difficult,
+	}
+
+	public static Mode worldMode = Mode.Normal;
+
+	private static List<int> Stars(Mode mode) {
+		return mode == Mode.Normal ? SaveData.instance.data.stageStars : SaveData.instance.stageStarsData.difficult;
+	}
+
+	// 次に遊ぶステージ
+	public static int GetStageNumber() {
+		return GetStageStarsCount() + 1;
+	}
+
+	public static int GetWorldNumber() {
+		return StageData.worldNumber;
+	}
+
+	public static int GetStageTotal() {
+		return StageData.stageTotal;
+	}
+
+	public static int GetStageStarsCount() {
+		return Stars(worldMode).Count;
+	}
+
+	public static int getStageStarsNum(Mode mode) {
+		int sum = 0;
+		foreach (int stars in Stars(mode)) {
+			sum += stars;
+		}
+		return sum;
+	}
+}
