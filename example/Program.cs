@@ -5,6 +5,18 @@ using UnityEngine;
 
 public static class Program {
 	public static int Main() {
+		FirstScene();
+		for (int frame = 0; frame < 60 && Application.loadedLevelName != "Title"; frame++)
+			Engine.Frame();
+
+		Console.WriteLine("device id: " + Global.deviceId);
+		Console.WriteLine("language: " + (MainManager.Japanese() ? "Japanese" : "English"));
+		Console.WriteLine("scene: " + Application.loadedLevelName);
+		return Application.loadedLevelName == "Title" ? 0 : 1;
+	}
+
+	// The first scene: the object kept across scenes, and the one that starts the title.
+	public static GameObject FirstScene() {
 		GameObject main = new GameObject("Main");
 		main.SetActive(false);
 		main.AddComponent<SaveData>();
@@ -16,13 +28,6 @@ public static class Program {
 			manager.se.Add(main.AddComponent<AudioSource>());
 		main.SetActive(true);
 		new GameObject("Start").AddComponent<StartManager>();
-
-		for (int frame = 0; frame < 60 && Application.loadedLevelName != "Title"; frame++)
-			Engine.Frame();
-
-		Console.WriteLine("device id: " + Global.deviceId);
-		Console.WriteLine("language: " + (MainManager.Japanese() ? "Japanese" : "English"));
-		Console.WriteLine("scene: " + Application.loadedLevelName);
-		return Application.loadedLevelName == "Title" ? 0 : 1;
+		return main;
 	}
 }

@@ -1,4 +1,4 @@
-// Builds the first scene as the engine would load it, on a fresh storage root (a fresh device),
+// Builds the first scene as the start does, on a fresh storage root (a fresh device),
 // and runs the game-server stand-in for tests that post.
 using System;
 using System.Diagnostics;
@@ -28,17 +28,7 @@ public static class TestScene {
 			NewDevice();
 		else
 			UserData.ExternalStorageDirectory = root;
-		GameObject main = new GameObject("Main");
-		main.SetActive(false);
-		main.AddComponent<SaveData>();
-		MainManager manager = main.AddComponent<MainManager>();
-		main.AddComponent<SceneManager2>();
-		main.AddComponent<PlayButton>();
-		manager.bgm = main.AddComponent<AudioSource>();
-		foreach (MainManager.SoundType type in Enum.GetValues(typeof(MainManager.SoundType)))
-			manager.se.Add(main.AddComponent<AudioSource>());
-		main.SetActive(true);
-		new GameObject("Start").AddComponent<StartManager>();
+		GameObject main = Program.FirstScene();
 		Engine.Frames(3);
 		return main;
 	}
