@@ -45,7 +45,7 @@ public class ScreenShotButton : MonoBehaviour {
 	}
 	
 	void Start () {
-		folderPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + "/DogLife";
+		folderPath = "/Pictures/DogLife";	// the storage root's pictures folder, as ScanMedia reads it
 		textureHeight = targetTexture.height;
 	}
 	
