@@ -79,14 +79,13 @@ public class DeviceChangeCode : MonoBehaviour {
 
 	}
 
-	/// <summary>
-	/// On save failure the load flag is never cleared, so further code requests are ignored.
-	/// </summary>
 	private void SaveUserStatusFailure( JsonOperation jo ) {
 
 		MainManager.instance.SaveUserStatusFailure( jo ) ;
 
 		Debug.Log( "セーブ失敗" ) ;
+
+		load = false ;
 
 	}
 
