@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static BuyDiamondWindow;
+using C = BuyDiamondWindow.Category;
+
+public class ShopTests {
+	public class Target : MonoBehaviour {
+		public List<string> got = new List<string>();
+		void Got(string s) { got.Add(s); }
+		void Closed() { got.Add("closed, hammers " + D.hammerPoint); }
+	}
+
+	static SaveData.Data D { get { return SaveData.instance.data; } }
+
+	static void Language(bool japanese) {
+		PlayerPrefs.SetInt(MainManager.settingLanguageKey, japanese ? MainManager.languageJapanese : MainManager.languageEnglish);
+	}
+
+	BuyDiamondWindow win;
+	BuyDiamondButton button;
+	UILabel[] labels;
+	GameObject share;
+	Target shop;
+
+	// A hidden window (labels, share, Yes: the BuyDiamondWindow), plus and coin buttons, and a
+	// button selling three hammers for 10 diamonds.
+	void Shop(bool japanese) {
+		TestScene.Start();
+		Language(japanese);
+		GameObject w = TestScene.Add<MessageWindow>().gameObject;
+		labels = Enumerable.Range(0, 4).Select(i => TestScene.Add<UILabel>(null, w)).ToArray();
+		share = TestScene.Add<UISprite>(null, w).gameObject;
+		shop = TestScene.Add<Target>();
+		win = TestScene.Add<BuyDiamondWindow>(b => {
+			b.title = labels[0]; b.text = labels[1]; b.text2 = labels[2]; b.diamondText = labels[3];
+			b.window = w.GetComponent<MessageWindow>(); b.faceBookButton = share; b.yesButton = b.gameObject;
+			b.transform.localPosition = new Vector3(120, -80, 0);
+			b.plusButton = Sends("diamond"); b.coinButton = Sends("coin");
+			b.buyCloseMethodList = new List<CallMethod> { new CallMethod { target = shop.gameObject, methodName = "Closed" } };
+		}, w);
+		button = TestScene.Add<BuyDiamondButton>(b => {
+			b.window = win; b.category = C.Hammer; b.itemNum = 3; b.price = 10;
+			b.titleJp = "ハンマー"; b.titleEn = "Hammer"; b.textJp = "ハンマー\n3個"; b.textEn = "Three\nhammers";
+		});
+	}
+
+	GameObject Sends(string s) {
+		return TestScene.Add<TouchMessage>(t => t.sendObjects.Add(new TouchMessage.SendObject { sendObject = shop.gameObject, methodName = "Got", stringParam = s })).gameObject;
+	}
+
+	// Taps the shop button, then Yes.
+	void Buy(int diamonds, int coins, bool direct = false) {
+		D.diamondPoint = diamonds;
+		D.coinNum = coins;
+		button.SendMessage("OnClick");
+		Engine.Frame();
+		win.directFlag = direct;
+		win.SendMessage("OnClick");
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void TapOpensWindowInLanguage() {
+		Shop(false);
+		button.SendMessage("OnClick");
+		Engine.Frame();
+		Assert.True(win.window.openFlag && win.gameObject.activeInHierarchy && !share.activeSelf);
+		Assert.Equal(new[] { "Hammer", "Threehammers", "Do you want to use this?", "x10" }, labels.Select(l => l.text));
+		Assert.Equal(new Vector3(0, -80, 0), win.transform.localPosition);
+
+		Shop(true);
+		button.SendMessage("OnClick");
+		Engine.Frame();
+		Assert.Equal(new[] { "ハンマー", "ハンマー3個", "ダイヤと交換しますか？", "x10" }, labels.Select(l => l.text));
+	}
+
+	[Fact]
+	public void YesPaysGrantsThenCloses() {
+		Shop(false);
+		Buy(12, 0);
+		Assert.Equal(new[] { 2, 3 }, new[] { D.diamondPoint, D.hammerPoint });
+		Assert.Equal(new[] { "closed, hammers 3" }, shop.got);
+		Assert.True(!win.window.openFlag && MainManager.instance.se[(int)MainManager.SoundType.BuyItem].isPlaying);
+
+		Shop(false);
+		button.currency = BuyDiamondButton.CurrencyType.Coin;
+		button.price = 100;
+		Buy(0, 150);
+		Assert.Equal(new[] { 50, 3 }, new[] { D.coinNum, D.hammerPoint });
+	}
+
+	[Fact]
+	public void ShortOfMoneyTakesNothing() {
+		Shop(false);
+		Buy(5, 200);
+		button.currency = BuyDiamondButton.CurrencyType.Coin;
+		Buy(200, 5);
+		Buy(200, 5, true);
+		Assert.Equal(new[] { "diamond", "coin", "coin" }, shop.got);
+		Assert.Equal(new[] { 200, 5, 0 }, new[] { D.diamondPoint, D.coinNum, D.hammerPoint });
+
+		// Direct mode: a diamond shortage goes to billing, which answers unpaid.
+		win.gameObject.AddComponent<Cross.Android.BillingControllerCustom>();
+		button.currency = BuyDiamondButton.CurrencyType.Diamond;
+		Buy(5, 0, true);
+		Assert.Equal(3, shop.got.Count);
+		Assert.Equal(new[] { 5, 0 }, new[] { D.diamondPoint, D.hammerPoint });
+	}
+
+	[Fact]
+	public void GetItemGrantsAndSaves() {
+		string root = TestScene.NewDevice();
+		TestScene.Start(root);
+		foreach (C c in new[] { C.ContinueTicket, C.LifeUp, C.Coin, C.EventContinueTicket, C.Hammer, C.Rainbow, C.LifeLimitPlus, C.Bomb, C.Cross, C.MovePlus, C.Shuffle, C.Diamond })
+			Assert.Equal(2, GetItem(c, 0, 2));
+		Assert.Equal(4, D.chancePoint);
+		D.stageStars = new List<int> { 2 };
+		SaveData.instance.stageStarsData.difficult = new List<int> { 3 };
+		GetItem(C.StageUnlock, 1, 3, 0, false);
+		Assert.Equal(2, D.level);
+		D.level = 1;
+		GetItem(C.Bed, 2, 1, 0, false);
+		GetItem(C.Bed, 3, 1, 0, false);
+		GetItem(C.Cat, 6, 1, 80, false);
+		Assert.Equal(80, Assert.Single(SaveData.instance.userCatList).scale);
+		GameObject probe = new GameObject();
+		GetItem(C.DifficultStageUnlock, 1, 3);
+		Assert.True(probe == null && Application.loadedLevelName == "Title");
+		D.diamondPoint = 9;
+		GetItem(C.AdFree, 0, 1);
+
+		TestScene.Start(root);
+		Assert.Equal(new[] { 2, 1, 1 }, D.stageStars);
+		Assert.Equal(new[] { 3, 1, 1 }, SaveData.instance.stageStarsData.difficult);
+		Assert.Equal(new[] { 1, 9, 2 }, new[] { D.level, D.diamondPoint, D.hammerPoint });
+		ORMAccess orm = SaveData.instance.oRMAccess;
+		Assert.Equal(2, orm.GetDataItemOne(ORMAccess.CategoryType.Bed, ORMAccess.UseFlagType.Cage1).item_id);
+		Assert.Equal(2, orm.GetDataItems(ORMAccess.CategoryType.Bed).Count);
+	}
+
+	[Fact]
+	public void TabsAndIcons() {
+		TestScene.Start();
+		Language(false);
+		UISprite icon = TestScene.Add<UISprite>(s => s.transform.localScale = new Vector3(100, 50, 1));
+		UILabel label = TestScene.Add<UILabel>();
+		SetTabSprite(icon, C.BackGround);
+		SetTabLabel(label, C.Pool);
+		Assert.Equal(new object[] { "s_bt_garden", "Water", BuyDiamondButton.ItemType.Food1, 7, "fd", "Dog Food", "shop_icon_back_ground_3" },
+			new object[] { icon.spriteName, label.text, GetItemType(C.Food), GetItemNum(C.Cat), GetItemPost(C.Food),
+				GetItemName(C.Food), GetShopItemSpriteName(C.BackGround, 3) });
+		NotSupport(icon, label);
+		Assert.Equal("block_24_1 Version not supported", icon.spriteName + " " + label.text);
+		UpdateTabKeyValue(C.Bed);
+		Assert.Equal(0, PlayerPrefs.GetInt("FurnitureShopTabKey42", -1));
+		Assert.False(GetTabIsNew(C.Bed) || GetTabIsNew(C.Hammer));
+		Language(true);
+		SetTabLabel(label, C.Pool);
+		Assert.Equal("水飲み場", label.text);
+
+		UISprite normal = TestScene.Add<UISprite>(s => s.atlas = TestScene.Add<UIAtlas>(a => a.name = "n"));
+		MainManager.instance.catAtlasList = TestScene.Add<CatAtlasList>(l => {
+			l.normalSprite = normal; l.shopAtlas = TestScene.Add<UIAtlas>(a => a.name = "s");
+			l.catAtlas = new List<UIAtlas> { null, null, TestScene.Add<UIAtlas>(a => a.name = "d") };
+		});
+		icon.atlas = normal.atlas;
+		System.Func<C, int, string> set = (c, id) => SetSpriteName(icon, c, id) + " " + icon.atlas.name + " " + icon.transform.localPosition.z + " " + icon.transform.localScale.y;
+		Assert.Equal(new[] { "cat_3_1 d -10 50", "sword n -10 50", "shop_icon_bed_2 s -20 76.1", " s -20 76.1", " s -20 76.1" },
+			new[] { set(C.Cat, 3), set(C.Hammer, 0), set(C.Bed, 2), set(C.Bed, 9), set(C.Cat, 99) });
+	}
+
+	[Fact]
+	public void HistoryPostsEveryField() {
+		TestScene.Start();
+		Server.GameServer server = TestScene.Server();
+		try {
+			SendUserItemsData(11, 2, 7, 3, 1, 4, 10, 12, 2);
+			TestScene.Until(() => server.Received.Count > 0);
+			Assert.EndsWith("/rest/history/insertUserItems", server.Received[0].Path);
+			Assert.Equal("device_id=" + Global.deviceId + " item_category=11 item_id=2 coin_type=7 coin_usage=10 coin_before=12 coin_after=2 user_state01=3 user_state02=1 user_state03=4 app_ver=1",
+				string.Join(" ", server.Received[0].Form.Select(f => f.Key + "=" + f.Value)));
+		}
+		finally {
+			server.Stop();
+		}
+	}
+}
