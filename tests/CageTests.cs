@@ -1,0 +1,188 @@
+using System;
+using Cross.Android;
+using UnityEngine;
+using Xunit;
+using C = ORMAccess.CategoryType;
+using Shop = BuyDiamondWindow.Category;
+
+public class CageTests {
+	const int JP = MainManager.languageJapanese, EN = MainManager.languageEnglish;
+	CageManager cage;
+	MessageWindow desc;
+	UISprite food, bowl;
+
+	static ORMAccess Orm { get { return SaveData.instance.oRMAccess; } }
+	static Tbl_User_Item InCage(C c) { return Orm.GetDataItemOne(c, ORMAccess.UseFlagType.Cage1); }
+	static T Add<T>(Action<T> set = null, GameObject p = null) where T : Component { return TestScene.Add(set, p); }
+	static UISprite Sprite(GameObject p, bool on = true) { UISprite s = Add<UISprite>(null, p); s.gameObject.SetActive(on); return s; }
+	static bool On(Component c) { return c.gameObject.activeSelf; }
+	static void Get(Shop s, int id) { BuyDiamondWindow.GetItem(s, id, 1); }
+
+	static void Start(int text = JP, int button = JP) {
+		TestScene.Start();
+		VisitManager.VisitMode = false;
+		PlayerPrefs.SetInt(MainManager.settingLanguageKey, text);
+		PlayerPrefs.SetInt(MainManager.settingButtonLanguageKey, button);
+	}
+
+	void Cage() {
+		Application.LoadLevel("Cage");
+		desc = Add<MessageWindow>();
+		CatStatusWindow sw = Add<CatStatusWindow>(w => w.catStatusWindow = Add<MessageWindow>());
+		CatSelectWindow sel = Add<CatSelectWindow>(s => {
+			s.catBuyButton = Add<BillingControllerCustom>(); s.diamondButton = Add<BuyDiamondButton>(); s.valueLabel = Add<UILabel>();
+		});
+		cage = Add<CageManager>(c => { c.catStatusWindow = sw; c.catSelectWindow = sel; c.descriptionWindow = desc; });
+	}
+
+	BowlManager Bowl() {
+		Cage();
+		food = Add<UISprite>();
+		bowl = Add<UISprite>();
+		BowlManager b = Add<BowlManager>(m => { m.cageManager = cage; m.foodSprite = food; m.bowlObject = bowl.gameObject; m.itemSprite = bowl; m.category = C.Bowl; });
+		Engine.Frame();
+		return b;
+	}
+
+	CatIcon Icon(int catNo, int identity, float scale, bool locked = false, int useFlag = 0, bool love = true) {
+		GameObject go = new GameObject("icon");
+		CatManager cm = Add<CatManager>(m => { m.catNo = catNo; m.identityNo = identity; m.scale = scale; }, go);
+		return Add<CatIcon>(i => {
+			i.cageManager = cage; i.catManager = cm; i.useFlag = useFlag; i.dragContents = Add<UIDragScrollView>(null, go);
+			i.iconSprite = Sprite(go); i.heartSprite = Sprite(go, false); i.lockSprite = Sprite(go, locked); i.loveSprite = Sprite(go, love);
+		}, go);
+	}
+
+	[Fact]
+	public void BowlFillsCapsEmptiesHidesRecordsAndVisits() {
+		Start();
+		Bowl();
+		Assert.False(On(bowl));
+		Get(Shop.Bowl, 2);
+		Get(Shop.Food, 3);
+		BowlManager b = Bowl();
+		Assert.True(bowl.spriteName == "bowl_2" && On(bowl) && food.alpha == 0);
+		desc.Open();
+		b.SendMessage("TouchEventDown");
+		Assert.False(b.CanEat());
+		desc.Close();
+		b.SendMessage("TouchEventDown");
+		Assert.True(food.spriteName == "food_3_2" && food.alpha == 1);
+		b.SendMessage("TouchEventDown");
+		Assert.Equal("food_3_1", food.spriteName);
+		for (int i = 0; i < 4; i++)
+			b.EatFood();
+		Assert.False(b.CanEat() || food.alpha != 0);
+		b.SendMessage("TouchEventDown");
+		Assert.Equal("food_3_2", food.spriteName);
+
+		Get(Shop.Bowl, 4);
+		b = Bowl();
+		b.transform.localPosition = new Vector3(12, 34, 0);
+		b.ChangeSprite(4);
+		Tbl_User_Item row = InCage(C.Bowl);
+		Assert.True(row.item_id == 4 && row.pos_x == 12 && row.pos_y == 34);
+		Bowl();
+		Assert.Equal("bowl_4", bowl.spriteName);
+
+		VisitManager.itemInfoList = new() { new() { category = C.Bowl, id = 1 }, new() { category = C.Food, id = 2 } };
+		VisitManager.VisitMode = true;
+		Bowl().SendMessage("TouchEventDown");
+		VisitManager.VisitMode = false;
+		Assert.Equal("bowl_1 food_2_2 4", bowl.spriteName + " " + food.spriteName + " " + InCage(C.Bowl).item_id);
+	}
+
+	[Fact]
+	public void LockedDogShowsDescriptionOrPrice() {
+		Start(JP, EN);
+		Cage();
+		CatSelectWindow sel = cage.catSelectWindow;
+		Icon(3, 0, 1, true).SelectCat();
+		Assert.Equal("ステージ20をクリアすると仲間になるよ！", desc.text);
+		Assert.False(On(sel.catBuyButton));
+		Icon(6, 0, 1, true).SelectCat();
+		Assert.Equal("Buy new dog? ＄0.99 cat6 Cat6", desc.text + " " + sel.valueLabel.text + " " + sel.catBuyButton.BillingProductId + " " + sel.diamondButton.itemType);
+		Assert.True(On(desc) && On(sel.catBuyButton) && On(sel.diamondButton));
+	}
+
+	[Fact]
+	public void DogOpensStatusRefusesMixingOrGoesIntoCage() {
+		Start();
+		Get(Shop.Cat, 1);
+		Get(Shop.Cat, 2);
+		Cage();
+		CatIcon dog = Icon(2, 0, 1);
+		Icon(2, 1, 0.5f, false, -2).SelectCat();
+		CatStatusWindow sw = cage.catStatusWindow;
+		Assert.True(sw.catNo == 2 && sw.identityNo == 1 && sw.scalePercent == 50);
+		Engine.Frame();
+		dog.SelectCat();
+		Assert.True(!dog.dragContents.enabled && InCage(C.Cat).item_id == 1);
+		sw.catStatusWindow.Close();
+
+		Icon(1, 0, 1, false, -4).SelectCat();
+		Assert.Equal("ミックス中だよ！", desc.text);
+		desc.Close();
+		MainManager main = MainManager.instance;
+		dog.SelectCat();
+		Assert.True(main.updateUserOuchiInfo);
+		Assert.Equal("2 0", InCage(C.Cat).item_id + " " + Orm.GetDataItem(C.Cat, 1, 0).use_flag);
+		main.updateUserOuchiInfo = false;
+		dog.SelectCat();
+		Assert.False(main.updateUserOuchiInfo);
+	}
+
+	[Fact]
+	public void PairingTakesTwoGrownDogsAndGreysTheRest() {
+		Start();
+		Cage();
+		CatSelectWindow sel = cage.catSelectWindow;
+		sel.couplingFlag = true;
+		CatIcon a = Icon(1, 0, 1), b = Icon(2, 0, 1), puppy = Icon(3, 0, 0.5f), third = Icon(4, 0, 1), cold = Icon(5, 0, 1, false, 0, false);
+		a.SelectCat(); b.SelectCat(); puppy.SelectCat();
+		Assert.True(sel.couplingCatList[0] == a && sel.couplingCatList[1] == b && On(a.heartSprite) && !On(puppy.heartSprite));
+		third.SelectCat();
+		Assert.True(desc.text == "二匹までだよ！" && !On(third.heartSprite));
+		a.SelectCat();
+		Assert.True(sel.couplingCatList[0] == null && !On(a.heartSprite));
+		Engine.Frame();
+		Assert.Equal(new[] { Color.white, Color.grey, Color.grey }, new[] { third.iconSprite.color, puppy.iconSprite.color, cold.iconSprite.color });
+	}
+
+	[Fact]
+	public void SkillIconShowsSkillCoolTimeLockAndPicks() {
+		Start(EN);
+		CatSkillSelectWindow.UseCat = null;
+		Get(Shop.Cat, 2);
+		Get(Shop.Cat, 2);
+		Tbl_User_Item item = Orm.GetDataItem(C.Cat, 2, 0);
+		item.skill_used_at = DateTime.Now.AddSeconds(-3474.1);
+		Orm.Update(item);
+		MessageWindow selWin = Add<MessageWindow>(), unlockWin = Add<MessageWindow>();
+		selWin.Open();
+		CatSkillSelectWindow ssw = Add<CatSkillSelectWindow>(w => { w.catSkillButton = Add<CatSkillButton>(); w.catSelectWindow = selWin; });
+		CatIcon icon = Icon(2, 0, 1);
+		GameObject rest = new GameObject("rest"), baloon = new GameObject("baloon");
+		icon.skill = true; icon.catSkillSelectWindow = ssw; icon.baloon = baloon; icon.skillRestTimeObject = rest;
+		icon.catSkillUnlockWindow = Add<CatSkillUnlockWindow>(w => w.window = unlockWin);
+		UILabel normal = icon.skillNormalLabel = Add<UILabel>(), score = icon.skillScoreLabel = Add<UILabel>(), time = icon.skillRestTimeLabel = Add<UILabel>();
+		icon.mstCat = SaveData.instance.SearchCat(2); icon.item = item; icon.skillLockSprite = Sprite(icon.gameObject);
+		Func<string> texts = () => normal.text + "|" + score.text + "|" + time.text;
+		Engine.Frame();
+		Assert.Equal("3 more moves|Score x1.5|01:02:05", texts());
+		Assert.True(rest.activeSelf && baloon.activeSelf);
+		icon.SendMessage("SelectCatSkill");
+		Engine.Frame();
+		Assert.True(unlockWin.openFlag && selWin.openFlag && !baloon.activeSelf);
+
+		icon.item = Orm.GetDataItem(C.Cat, 2, 1);
+		icon.item.state07 = 1;
+		icon.mstCat = new Mst_Cat { skill_id = 2, skill_score_id = 5 };
+		Engine.Frame();
+		Assert.Equal("3 more moves||", texts());
+		Assert.False(rest.activeSelf || On(icon.skillLockSprite));
+		icon.SendMessage("SelectCatSkill");
+		Assert.True(ssw.catSkillButton.cat == icon.item && CatSkillSelectWindow.UseCat == icon.item && !selWin.openFlag);
+		Assert.True(ssw.SaveSkillCatNo == 2 && ssw.SaveSkillCatIdentity == 1);
+	}
+}
