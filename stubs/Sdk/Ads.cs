@@ -37,12 +37,15 @@ public static class APUnityPlugin {
 	public static int prepared;
 	public static int played;
 
-	// Succeeds when an app key is set.
+	// Succeeds when an app key is set; the answer comes on the next frame, as the SDK's message would.
 	public static void InitVideoAdd(APUnityPluginSetting setting, Action success, Action<string> failure) {
-		if (string.IsNullOrEmpty(setting.Get(APUnityPluginSetting.AndroidVideoAdAppKey)))
-			failure("no app key");
-		else
-			success();
+		string key = setting.Get(APUnityPluginSetting.AndroidVideoAdAppKey);
+		AdstirVideoReward.Later(() => {
+			if (string.IsNullOrEmpty(key))
+				failure("no app key");
+			else
+				success();
+		});
 	}
 
 	public static void PrepareAd() {
@@ -150,7 +153,7 @@ public class AdstirVideoReward {
 		paused = false;
 	}
 
-	private static void Later(Action answer) {
+	internal static void Later(Action answer) {
 		int frame = Time.frameCount;
 		Engine.pending.Add(() => {
 			if (Time.frameCount <= frame)
