@@ -227,7 +227,8 @@ public class MainManager : MonoBehaviour {
 		data.stageStars = Numbers(status.user_achieve);
 		data.notificationFlag = status.push_flag == "1";
 		List<int> items = Numbers(status.user_items);
-		while (items.Count < ItemCounts(data).Length) {
+		int count = ItemCounts(data).Length;
+		while (items.Count < count) {
 			items.Add(0);
 		}
 		data.continuePoint = items[0];

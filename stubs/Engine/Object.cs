@@ -91,7 +91,7 @@ namespace UnityEngine {
 		private static void Remap(Object clone, Dictionary<Object, Object> map) {
 			for (Type t = clone.GetType(); t != typeof(Component); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.Name == "owner" || f.Name == "children" || f.Name == "parentTransform")
+					if (f.Name == "children" || f.Name == "parentTransform")
 						continue;
 					object value = f.GetValue(clone);
 					Object found;
