@@ -26,6 +26,11 @@ public static class Program {
 		manager.bgm = main.AddComponent<AudioSource>();
 		foreach (MainManager.SoundType type in Enum.GetValues(typeof(MainManager.SoundType)))
 			manager.se.Add(main.AddComponent<AudioSource>());
+		manager.catAtlasList = main.AddComponent<CatAtlasList>();
+		manager.facebookInviteManager = main.AddComponent<FacebookInviteManager>();
+		GameObject heart = new GameObject("HeartInviteWindow");
+		heart.transform.parent = main.transform;
+		manager.facebookInviteManager.heartInviteWindow = heart.AddComponent<MessageWindow>();
 		main.SetActive(true);
 		new GameObject("Start").AddComponent<StartManager>();
 		return main;

@@ -5,17 +5,20 @@ using UnityEngine;
 /// </summary>
 public class LoadManager : MonoBehaviour {
 	private const float FadeTime = 0.5f;
+	public UIWidget curtain;
 	private float fade = -1;
 	private bool fadeOut;
 
 	public void StartFadeOut() {
 		fadeOut = true;
 		fade = 0;
+		curtain.alpha = 0;
 	}
 
 	public void StartFadeIn() {
 		fadeOut = false;
 		fade = 0;
+		curtain.alpha = 1;
 	}
 
 	void Update() {
@@ -23,6 +26,8 @@ public class LoadManager : MonoBehaviour {
 			return;
 		}
 		fade += Time.deltaTime;
+		float t = System.Math.Min(fade / FadeTime, 1);
+		curtain.alpha = fadeOut ? t : 1 - t;
 		if (fade < FadeTime) {
 			return;
 		}

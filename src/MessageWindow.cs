@@ -1,11 +1,22 @@
 using UnityEngine;
 
 /// <summary>
-/// A window that shows itself while openFlag is set.
+/// A window that shows itself while openFlag is set; its text shows on its label.
 /// </summary>
 public class MessageWindow : MonoBehaviour {
-	public string text;
+	public UILabel label;
+	private string shown;
 	private bool open;
+
+	public string text {
+		get { return shown; }
+		set {
+			shown = value;
+			if (label != null) {
+				label.text = value;
+			}
+		}
+	}
 
 	public bool openFlag {
 		get { return open; }

@@ -88,6 +88,17 @@ public class SaveData : MonoBehaviour {
 		File.WriteAllText(SavePath, JsonConvert.SerializeObject(new SaveFile { data = data, stageStarsData = stageStarsData }));
 	}
 
+	// バックグラウンドへ行くときと終了時に保存
+	void OnApplicationPause(bool pause) {
+		if (pause) {
+			Save();
+		}
+	}
+
+	void OnApplicationQuit() {
+		Save();
+	}
+
 	// ステージの星を記録して保存
 	public void StageSave(int mode, int stageNo, int stars) {
 		List<int> list = (WorldManager.Mode)mode == WorldManager.Mode.Normal ? data.stageStars : stageStarsData.difficult;

@@ -212,5 +212,8 @@ public class AdTests {
 		Assert.Equal("Presents three Diamond", box.massageWindowLabel.text);
 		Assert.Equal(diamonds + 8, data.diamondPoint);
 		server.Stop();
+		Engine.Pause(true);
+		TestScene.Start(Cross.Android.UserData.ExternalStorageDirectory);
+		Assert.Equal(diamonds + 8, SaveData.instance.data.diamondPoint);
 	}
 }

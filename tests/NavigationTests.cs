@@ -100,7 +100,7 @@ public class NavigationTests {
 	public void SceneManagerSwitchesSceneObjects() {
 		Fresh();
 		GameObject title = new GameObject("Title"), game = new GameObject("Game");
-		LoadManager load = TestScene.Add<LoadManager>();
+		LoadManager load = TestScene.Add<LoadManager>(l => l.curtain = TestScene.Add<UIWidget>());
 		load.gameObject.SetActive(false);
 		SceneManager manager = TestScene.Add<SceneManager>(m => {
 			m.develop = new SceneManager.Develop(false, SceneManager.Scene.None);
@@ -108,11 +108,13 @@ public class NavigationTests {
 			m.load = load;
 		});
 		Engine.Frame();
-		Assert.True(!title.activeSelf && !game.activeSelf && title.transform.parent == manager.transform && load.gameObject.activeSelf);
+		Assert.True(!title.activeSelf && !game.activeSelf && title.transform.parent == manager.transform && load.gameObject.activeSelf && load.curtain.alpha == 0);
+		Engine.Frames(15);
+		Assert.Equal(0.5f, load.curtain.alpha, 2);
+		Engine.Frames(15);
+		Assert.True(title.activeSelf && !game.activeSelf && title.transform.parent == null && load.gameObject.activeSelf && load.curtain.alpha == 1);
 		Engine.Frames(30);
-		Assert.True(title.activeSelf && !game.activeSelf && title.transform.parent == null && load.gameObject.activeSelf);
-		Engine.Frames(30);
-		Assert.False(load.gameObject.activeSelf);
+		Assert.True(!load.gameObject.activeSelf && load.curtain.alpha == 0);
 
 		manager.SceneChange(SceneManager.Scene.Game);
 		Engine.Frames(60);
@@ -167,6 +169,7 @@ public class NavigationTests {
 		message.openFlag = true;
 		Assert.True(message.gameObject.activeSelf);
 		message.openFlag = false;
+		message.SendMessage("Open");
 		Assert.False(message.gameObject.activeSelf);
 	}
 

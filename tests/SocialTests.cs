@@ -106,7 +106,7 @@ public class SocialTests {
 		Language(false, true);
 		UITexture texture = TestScene.Add<UITexture>(c => c.height = 400);
 		UIPanel front = TestScene.Add<UIPanel>();
-		MessageWindow window = TestScene.Add<MessageWindow>();
+		MessageWindow window = TestScene.Add<MessageWindow>(m => m.label = TestScene.Add<UILabel>());
 		ScreenShotShareButton share = TestScene.Add<ScreenShotShareButton>(c => c.url = "old");
 		UILabel label = TestScene.Add<UILabel>();
 		ScreenShotButton b = Screenshot(texture, front, window, share, label, new GameObject("Filter"));
@@ -124,7 +124,7 @@ public class SocialTests {
 		Assert.InRange(taken, before, DateTime.Now);
 		Assert.True(texture.gameObject.activeSelf);
 		Assert.Equal((400 * 640 / 1136, 400), (texture.width, texture.height));
-		Assert.Equal("可愛いわんこがいっぱいだよ！\nいっしょにあそぼう！！", window.text);
+		Assert.Equal("可愛いわんこがいっぱいだよ！\nいっしょにあそぼう！！", window.label.text);
 		Assert.Equal((string.Empty, folder + "/" + Path.GetFileName(file)), (share.url, share.textureUrl));
 		Assert.Equal("可愛いわんこがいっぱいだよ！\n\nいっしょにあそぼう！！\n\nAndroid\nhttp://share-link.example/UK/S/hdwas\n\niOS\nhttp://share-link.example/UK/S/dgjkf\n\n#doglife_game", share.text);
 		Assert.Equal("シェアする！", label.text);
@@ -178,12 +178,9 @@ public class SocialTests {
 	[Fact]
 	public void InviteButtonOpensHeartInviteWindow() {
 		TestScene.Start();
-		MessageWindow heart = TestScene.Add<MessageWindow>();
-		MainManager.instance.facebookInviteManager = TestScene.Add<FacebookInviteManager>(c => c.heartInviteWindow = heart);
-		FacebookAppRequestButtonCustom b = TestScene.Add<FacebookAppRequestButtonCustom>();
+		MessageWindow heart = MainManager.instance.facebookInviteManager.heartInviteWindow;
 		Assert.False(heart.openFlag);
-
-		b.gameObject.SendMessage("OnClick");
+		TestScene.Add<FacebookAppRequestButtonCustom>().SendMessage("OnClick");
 		Assert.True(heart.openFlag);
 	}
 }

@@ -144,7 +144,7 @@ public class StageTests {
 		WorldManager.worldMode = 0;
 		SaveData.instance.data.stageStars.AddRange(new int[stars]);
 		MissionWindow w = TestScene.Add<MissionWindow>(x => {
-			x.window = TestScene.Add<MessageWindow>();
+			x.window = TestScene.Add<MessageWindow>(m => m.label = TestScene.Add<UILabel>());
 			x.blockManager = TestScene.Add<BlockManager>(set);
 			x.stageModeManager = TestScene.Add<StageModeManager>(s => s.timeGauge = TestScene.Add<TimeGauge>(t => {
 				t.timeGaugePrefab = new GameObject();
@@ -165,7 +165,7 @@ public class StageTests {
 		Assert.Null(Mission(9, b => b.plateTotal = 1).window.text);
 		Assert.False(Mission(40, b => { }, 0).window.openFlag);
 		MissionWindow w = Mission(40, b => { b.enemyTotal = 2; b.loopPlateTotal = 1; b.bossFlag = true; });
-		Assert.Equal(("★Let's defeat the enemy\n★Let's break the loop panel\n[FF0000]★Let's clear the mission in time", "!Boss appearance!", true), (w.window.text, w.bossLabel.text, w.window.openFlag));
+		Assert.Equal(("★Let's defeat the enemy\n★Let's break the loop panel\n[FF0000]★Let's clear the mission in time", "!Boss appearance!", true), (w.window.label.text, w.bossLabel.text, w.window.openFlag));
 		Engine.Frames(121);
 		Assert.False(w.window.openFlag);
 	}

@@ -10,5 +10,6 @@ public class StartTests {
 		Assert.True(MainManager.instance != null && MainManager.instance == main.GetComponent<MainManager>());
 		Assert.True(SaveData.instance != null && SaveData.instance == main.GetComponent<SaveData>());
 		Assert.Empty(Object.FindObjectsOfType<StartManager>());
+		Assert.Equal("cat_3_1", BuyDiamondWindow.SetSpriteName(TestScene.Add<UISprite>(), BuyDiamondWindow.Category.Cat, 3));
 	}
 }

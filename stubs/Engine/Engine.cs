@@ -1,6 +1,6 @@
 // Stand-in for the game engine's player loop. Host side, used by the start and the tests only:
 // Frame() runs one frame of the script lifecycle, Reset() clears the world, PressKey() holds a
-// key down for the next frame.
+// key down for the next frame, Pause() sends the app to the background or back.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -57,6 +57,20 @@ namespace UnityEngine {
 			Time.time = 0;
 			Time.frameCount = 0;
 			Application.loadedLevelName = string.Empty;
+		}
+
+		// The app goes to the background (true) or comes back (false): OnApplicationPause.
+		public static void Pause(bool paused) {
+			Broadcast("OnApplicationPause", paused);
+		}
+
+		// Sends the message to every running script, with the value where the method takes one.
+		internal static void Broadcast(string name, object value) {
+			foreach (Component c in LiveScripts()) {
+				MethodInfo m = FindMethod(c.GetType(), name);
+				if (m != null && Runs(c))
+					Invoke(m, c, m.GetParameters().Length == 0 ? null : new object[] { value });
+			}
 		}
 
 		// The key reads as pressed during the next frame (Escape is the device's back key).

@@ -239,8 +239,11 @@ namespace UnityEngine {
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
-		// Calls the named method, private ones too, on every script of this object.
+		// Calls the named method, private ones too, on every script of this object; an object not
+		// active in the hierarchy gets nothing, as in the engine.
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
+			if (!activeInHierarchy)
+				return;
 			bool received = false;
 			foreach (Component c in components.ToArray()) {
 				MethodInfo m = Engine.FindMethod(c.GetType(), methodName);

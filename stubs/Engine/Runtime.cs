@@ -59,6 +59,7 @@ namespace UnityEngine {
 		public static void Quit() {
 			quitRequested = true;
 			Debug.Log("Quit");
+			Engine.Broadcast("OnApplicationQuit", null);
 		}
 
 		// The renderer's stand-in: a blank PNG of the screen's size.
