@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// A shop item: a tap hands the purchase window this item's price and texts, and the item is
@@ -37,6 +36,7 @@ public class BuyDiamondButton : MonoBehaviour {
 	public string titleEn;
 	public string textJp;
 	public string textEn;
+	public bool directFlag;						// ダイヤが足りなければ課金へ
 
 	void OnClick() {
 		window.itemPrise = price;
@@ -45,21 +45,29 @@ public class BuyDiamondButton : MonoBehaviour {
 		window.titleEn = titleEn;
 		window.textJp = textJp;
 		window.textEn = textEn;
+		window.directFlag = directFlag;
 		CallMethod success = new CallMethod();
 		success.target = gameObject;
 		success.methodName = "BuySuccess";
-		window.buySccessMethodList = new List<CallMethod> { success };
+		// 前に押されたボタンの分だけ入れ替える
+		window.buySccessMethodList.RemoveAll(m => m.methodName == success.methodName && m.target.GetComponent<BuyDiamondButton>() != null);
+		window.buySccessMethodList.Add(success);
 		window.Open();
 	}
 
 	void BuySuccess() {
-		if (itemType == ItemType.Max) {
-			BuyDiamondWindow.GetItem(category, itemId, itemNum);
-			return;
+		BuyDiamondWindow.Category itemCategory = category;
+		int id = itemId;
+		if (itemType != ItemType.Max) {
+			string name = itemType.ToString();
+			int digit = name.IndexOfAny("0123456789".ToCharArray());
+			itemCategory = (BuyDiamondWindow.Category)System.Enum.Parse(typeof(BuyDiamondWindow.Category), name.Substring(0, digit));
+			id = int.Parse(name.Substring(digit));
 		}
-		string name = itemType.ToString();
-		int digit = name.IndexOfAny("0123456789".ToCharArray());
-		BuyDiamondWindow.Category itemCategory = (BuyDiamondWindow.Category)System.Enum.Parse(typeof(BuyDiamondWindow.Category), name.Substring(0, digit));
-		BuyDiamondWindow.GetItem(itemCategory, int.Parse(name.Substring(digit)), itemNum);
+		// 支払い後の残高
+		int balance = currency == CurrencyType.Diamond ? SaveData.instance.data.diamondPoint : SaveData.instance.data.coinNum;
+		int stage = WorldManager.GetStageNumber();
+		int after = BuyDiamondWindow.GetItem(itemCategory, id, itemNum);
+		BuyDiamondWindow.SendUserItemsData((int)itemCategory, id, stage, itemNum, after == 0 ? 0 : after - itemNum, after, price, balance + price, balance);
 	}
 }

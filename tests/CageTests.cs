@@ -103,6 +103,9 @@ public class CageTests {
 		Icon(6, 0, 1, true).SelectCat();
 		Assert.Equal("Buy new dog? ＄0.99 cat6 Cat6", desc.text + " " + sel.valueLabel.text + " " + sel.catBuyButton.BillingProductId + " " + sel.diamondButton.itemType);
 		Assert.True(On(desc) && On(sel.catBuyButton) && On(sel.diamondButton));
+		BillingControllerCustom.asked.Clear();
+		sel.catBuyButton.SendMessage("OnClick");
+		Assert.Equal(BillingProductId.cat6, Assert.Single(BillingControllerCustom.asked));
 	}
 
 	[Fact]

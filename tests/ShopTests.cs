@@ -9,6 +9,7 @@ public class ShopTests {
 	public class Target : MonoBehaviour {
 		public List<string> got = new List<string>();
 		void Got(string s) { got.Add(s); }
+		void Paid() { got.Add("paid"); }
 		void Closed() { got.Add("closed, hammers " + D.hammerPoint); }
 	}
 
@@ -38,6 +39,7 @@ public class ShopTests {
 			b.window = w.GetComponent<MessageWindow>(); b.faceBookButton = share; b.yesButton = b.gameObject;
 			b.transform.localPosition = new Vector3(120, -80, 0);
 			b.plusButton = Sends("diamond"); b.coinButton = Sends("coin");
+			b.buySccessMethodList = new List<CallMethod> { new CallMethod { target = shop.gameObject, methodName = "Paid" } };
 			b.buyCloseMethodList = new List<CallMethod> { new CallMethod { target = shop.gameObject, methodName = "Closed" } };
 		}, w);
 		button = TestScene.Add<BuyDiamondButton>(b => {
@@ -54,9 +56,9 @@ public class ShopTests {
 	void Buy(int diamonds, int coins, bool direct = false) {
 		D.diamondPoint = diamonds;
 		D.coinNum = coins;
+		button.directFlag = direct;
 		button.SendMessage("OnClick");
 		Engine.Frame();
-		win.directFlag = direct;
 		win.SendMessage("OnClick");
 		Engine.Frame();
 	}
@@ -77,18 +79,23 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void YesPaysGrantsThenCloses() {
+	public void YesPaysGrantsClosesAndReports() {
 		Shop(false);
+		Server.GameServer server = TestScene.Server();
 		Buy(12, 0);
 		Assert.Equal(new[] { 2, 3 }, new[] { D.diamondPoint, D.hammerPoint });
-		Assert.Equal(new[] { "closed, hammers 3" }, shop.got);
 		Assert.True(!win.window.openFlag && MainManager.instance.se[(int)MainManager.SoundType.BuyItem].isPlaying);
 
-		Shop(false);
-		button.currency = BuyDiamondButton.CurrencyType.Coin;
-		button.price = 100;
+		// A second button, in coins: the window's own success target stays, the first button's goes.
+		button = TestScene.Add<BuyDiamondButton>(b => { b.window = win; b.category = C.Bomb; b.itemNum = 2; b.price = 100; b.currency = BuyDiamondButton.CurrencyType.Coin; });
+		D.bombPoint = 5;
 		Buy(0, 150);
-		Assert.Equal(new[] { 50, 3 }, new[] { D.coinNum, D.hammerPoint });
+		Assert.Equal(new[] { 50, 7, 3 }, new[] { D.coinNum, D.bombPoint, D.hammerPoint });
+		Assert.Equal("paid,closed, hammers 3,paid,closed, hammers 3", string.Join(",", shop.got));
+		TestScene.Until(() => server.Received.Count == 2);
+		server.Stop();
+		Assert.Equal(new[] { "D 11 0 1 10 12 2 3 0 3 1", "D 15 0 1 100 150 50 2 5 7 1" }, server.Received.Select(r => string.Join(" ", r.Form.Values).Replace(Global.deviceId, "D")).Order());
+		Assert.Equal("device_id item_category item_id coin_type coin_usage coin_before coin_after user_state01 user_state02 user_state03 app_ver", string.Join(" ", server.Received[0].Form.Keys));
 	}
 
 	[Fact]
@@ -101,12 +108,17 @@ public class ShopTests {
 		Assert.Equal(new[] { "diamond", "coin", "coin" }, shop.got);
 		Assert.Equal(new[] { 200, 5, 0 }, new[] { D.diamondPoint, D.coinNum, D.hammerPoint });
 
-		// Direct mode: a diamond shortage goes to billing, which answers unpaid.
+		// Direct mode: a dog sold for money goes to billing when diamonds are short, which answers
+		// unpaid; with enough it is paid in diamonds.
 		win.gameObject.AddComponent<Cross.Android.BillingControllerCustom>();
+		Cross.Android.BillingControllerCustom.asked.Clear();
 		button.currency = BuyDiamondButton.CurrencyType.Diamond;
+		button.itemType = BuyDiamondButton.ItemType.Cat6;
 		Buy(5, 0, true);
-		Assert.Equal(3, shop.got.Count);
-		Assert.Equal(new[] { 5, 0 }, new[] { D.diamondPoint, D.hammerPoint });
+		Assert.True(shop.got.Count == 3 && Cross.Android.BillingControllerCustom.asked.Count > 0);
+		Assert.Equal(new[] { 5, 0, 0 }, new[] { D.diamondPoint, D.hammerPoint, SaveData.instance.userCatList.Count });
+		Buy(12, 0, true);
+		Assert.Equal(new[] { 2, 6 }, new[] { D.diamondPoint, SaveData.instance.userCatList.Single().item_id });
 	}
 
 	[Fact]
@@ -169,21 +181,5 @@ public class ShopTests {
 		System.Func<C, int, string> set = (c, id) => SetSpriteName(icon, c, id) + " " + icon.atlas.name + " " + icon.transform.localPosition.z + " " + icon.transform.localScale.y;
 		Assert.Equal(new[] { "cat_3_1 d -10 50", "sword n -10 50", "shop_icon_bed_2 s -20 76.1", " s -20 76.1", " s -20 76.1" },
 			new[] { set(C.Cat, 3), set(C.Hammer, 0), set(C.Bed, 2), set(C.Bed, 9), set(C.Cat, 99) });
-	}
-
-	[Fact]
-	public void HistoryPostsEveryField() {
-		TestScene.Start();
-		Server.GameServer server = TestScene.Server();
-		try {
-			SendUserItemsData(11, 2, 7, 3, 1, 4, 10, 12, 2);
-			TestScene.Until(() => server.Received.Count > 0);
-			Assert.EndsWith("/rest/history/insertUserItems", server.Received[0].Path);
-			Assert.Equal("device_id=" + Global.deviceId + " item_category=11 item_id=2 coin_type=7 coin_usage=10 coin_before=12 coin_after=2 user_state01=3 user_state02=1 user_state03=4 app_ver=1",
-				string.Join(" ", server.Received[0].Form.Select(f => f.Key + "=" + f.Value)));
-		}
-		finally {
-			server.Stop();
-		}
 	}
 }

@@ -53,10 +53,18 @@ namespace Cross.Android {
 	public enum BillingProductId { cat6, cat7 }
 
 	// Billing stand-in: no store is here, so every purchase answers unpaid and grants nothing.
+	// What was asked is kept for the host to read.
 	public class BillingControllerCustom : MonoBehaviour {
+		public static readonly List<BillingProductId> asked = new List<BillingProductId>();
 		public BillingProductId BillingProductId;
 
+		// A tap on the button starts the purchase.
+		void OnClick() {
+			OnClickExecuteOnCode();
+		}
+
 		public void OnClickExecuteOnCode() {
+			asked.Add(BillingProductId);
 			Debug.Log("Billing " + BillingProductId + ": not paid");
 		}
 	}
