@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The cage scene: its windows and the dog in the cage.
@@ -7,6 +8,29 @@ public class CageManager : MonoBehaviour {
 	public CatStatusWindow catStatusWindow;
 	public CatSelectWindow catSelectWindow;
 	public MessageWindow descriptionWindow;
+	public CatManager catManager;					// ケージのわんこ
+	public List<CatIcon> catIcons = new List<CatIcon>();	// わんこ1種に1つ(スキルウィンドウの分も)
+
+	void Start() {
+		SetCatIcons();
+		catManager.ChangeCatCage();
+	}
+
+	// 各アイコンにプレイヤーの最初のそのわんこを入れる(いなければ鍵)
+	private void SetCatIcons() {
+		foreach (CatIcon icon in catIcons) {
+			Tbl_User_Item row = SaveData.instance.userCatList.Find(i => i.item_id == icon.catManager.catNo);
+			icon.lockSprite.gameObject.SetActive(row == null);
+			if (row == null) {
+				continue;
+			}
+			icon.catManager.identityNo = row.state03;
+			icon.catManager.scale = row.scale / 100f;
+			icon.useFlag = row.use_flag;
+			icon.item = row;
+			icon.mstCat = SaveData.instance.SearchCat(row.item_id);
+		}
+	}
 
 	// 説明を表示する(buy: 購入ボタンも出す)
 	public void DispCatOpenDescription(string text, bool buy) {
@@ -43,6 +67,7 @@ public class CageManager : MonoBehaviour {
 		}
 		next.use_flag = (int)ORMAccess.UseFlagType.Cage1;
 		orm.Update(next);
+		catManager.ChangeCatCage();
 		return true;
 	}
 

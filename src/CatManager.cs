@@ -5,15 +5,18 @@ using UnityEngine;
 /// </summary>
 public class CatManager : MonoBehaviour {
 	private const float Speed = 4f;				// 1フレームの移動量
+	private const float EatInterval = 3f;		// エサを1つ食べる間隔(秒)
 
 	public int catNo;
 	public int identityNo;
 	public float scale = 1;						// 1で成犬
 	public UISprite catSprite;
+	public BowlManager bowlManager;				// ケージのわんこのみ
 
 	private float wallX, wallY, centerX, centerY;
 	private Vector3 target;
 	private bool moving;
+	private float eatTime;
 
 	public static string GetImageName(int catNo, int pattern) {
 		return "cat_" + catNo + "_" + pattern;
@@ -57,6 +60,13 @@ public class CatManager : MonoBehaviour {
 	}
 
 	void Update() {
+		if (bowlManager != null && bowlManager.CanEat()) {
+			eatTime += Time.deltaTime;
+			if (eatTime >= EatInterval) {
+				eatTime = 0;
+				bowlManager.EatFood();
+			}
+		}
 		if (!moving) {
 			return;
 		}

@@ -18,4 +18,11 @@ public class CatSkillUnlockWindow : MonoBehaviour {
 		SaveSkillCatTap = true;
 		window.Open();
 	}
+
+	// 解放ボタン(同じオブジェクトのBuyDiamondButton)の購入成功
+	void BuySuccess() {
+		catIcon.item.state07 = 1;
+		SaveData.instance.oRMAccess.Update(catIcon.item);
+		window.Close();
+	}
 }

@@ -43,6 +43,14 @@ public class MainManager : MonoBehaviour {
 		SetSEVolume(SEVolume);
 	}
 
+	// ケージのわんこが替わったらサーバーへ送る
+	void Update() {
+		if (updateUserOuchiInfo) {
+			updateUserOuchiInfo = false;
+			SaveUserStatus(SaveUserStatusFinish, SaveUserStatusFailure);
+		}
+	}
+
 	//------------------------------------------------
 	// 言語
 	//------------------------------------------------

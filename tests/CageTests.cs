@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Cross.Android;
 using UnityEngine;
 using Xunit;
@@ -32,14 +33,24 @@ public class CageTests {
 		CatSelectWindow sel = Add<CatSelectWindow>(s => {
 			s.catBuyButton = Add<BillingControllerCustom>(); s.diamondButton = Add<BuyDiamondButton>(); s.valueLabel = Add<UILabel>();
 		});
-		cage = Add<CageManager>(c => { c.catStatusWindow = sw; c.catSelectWindow = sel; c.descriptionWindow = desc; });
+		cage = Add<CageManager>(c => {
+			c.catStatusWindow = sw; c.catSelectWindow = sel; c.descriptionWindow = desc; c.catManager = Add<CatManager>(m => m.catSprite = Add<UISprite>());
+		});
+	}
+
+	// The cage with one icon for each dog kind given, filled at its start.
+	CatIcon[] Filled(params int[] cats) {
+		Cage();
+		cage.catIcons.AddRange(cats.Select(c => Icon(c, 5, 1)));
+		Engine.Frame();
+		return cage.catIcons.ToArray();
 	}
 
 	BowlManager Bowl() {
 		Cage();
 		food = Add<UISprite>();
 		bowl = Add<UISprite>();
-		BowlManager b = Add<BowlManager>(m => { m.cageManager = cage; m.foodSprite = food; m.bowlObject = bowl.gameObject; m.itemSprite = bowl; m.category = C.Bowl; });
+		BowlManager b = cage.catManager.bowlManager = Add<BowlManager>(m => { m.cageManager = cage; m.foodSprite = food; m.bowlObject = bowl.gameObject; m.itemSprite = bowl; m.category = C.Bowl; });
 		Engine.Frame();
 		return b;
 	}
@@ -70,8 +81,9 @@ public class CageTests {
 		Assert.True(food.spriteName == "food_3_2" && food.alpha == 1);
 		b.SendMessage("TouchEventDown");
 		Assert.Equal("food_3_1", food.spriteName);
-		for (int i = 0; i < 4; i++)
-			b.EatFood();
+		Engine.Frames(181);
+		Assert.Equal("food_3_2", food.spriteName);
+		Engine.Frames(362);
 		Assert.False(b.CanEat() || food.alpha != 0);
 		b.SendMessage("TouchEventDown");
 		Assert.Equal("food_3_2", food.spriteName);
@@ -95,9 +107,12 @@ public class CageTests {
 	[Fact]
 	public void LockedDogShowsDescriptionOrPrice() {
 		Start(JP, EN);
-		Cage();
+		BuyDiamondWindow.GetItem(Shop.Cat, 1, 1, 100);
+		BuyDiamondWindow.GetItem(Shop.Cat, 2, 1, 50);
+		CatIcon[] icons = Filled(1, 2, 3);
+		Assert.Equal("False 0 1 1,False 0 0.5 0,True 5 1 0", string.Join(",", icons.Select(i => On(i.lockSprite) + " " + i.catManager.identityNo + " " + i.catManager.scale + " " + i.useFlag)));
 		CatSelectWindow sel = cage.catSelectWindow;
-		Icon(3, 0, 1, true).SelectCat();
+		icons[2].SelectCat();
 		Assert.Equal("ステージ20をクリアすると仲間になるよ！", desc.text);
 		Assert.False(On(sel.catBuyButton));
 		Icon(6, 0, 1, true).SelectCat();
@@ -106,6 +121,8 @@ public class CageTests {
 		BillingControllerCustom.asked.Clear();
 		sel.catBuyButton.SendMessage("OnClick");
 		Assert.Equal(BillingProductId.cat6, Assert.Single(BillingControllerCustom.asked));
+		Get(Shop.Cat, 3);
+		Assert.False(On(Filled(3)[0].lockSprite));
 	}
 
 	[Fact]
@@ -119,6 +136,7 @@ public class CageTests {
 		CatStatusWindow sw = cage.catStatusWindow;
 		Assert.True(sw.catNo == 2 && sw.identityNo == 1 && sw.scalePercent == 50);
 		Engine.Frame();
+		Assert.Equal("cat_1_1", cage.catManager.catSprite.spriteName);
 		dog.SelectCat();
 		Assert.True(!dog.dragContents.enabled && InCage(C.Cat).item_id == 1);
 		sw.catStatusWindow.Close();
@@ -127,10 +145,13 @@ public class CageTests {
 		Assert.Equal("ミックス中だよ！", desc.text);
 		desc.Close();
 		MainManager main = MainManager.instance;
+		Server.GameServer server = TestScene.Server();
 		dog.SelectCat();
-		Assert.True(main.updateUserOuchiInfo);
+		Assert.True(main.updateUserOuchiInfo && cage.catManager.catSprite.spriteName == "cat_2_1");
 		Assert.Equal("2 0", InCage(C.Cat).item_id + " " + Orm.GetDataItem(C.Cat, 1, 0).use_flag);
-		main.updateUserOuchiInfo = false;
+		TestScene.Until(() => server.Received.Count > 0);
+		server.Stop();
+		Assert.Equal("2", Assert.Single(server.Received).Form["icon_id"]);
 		dog.SelectCat();
 		Assert.False(main.updateUserOuchiInfo);
 	}
@@ -177,6 +198,11 @@ public class CageTests {
 		icon.SendMessage("SelectCatSkill");
 		Engine.Frame();
 		Assert.True(unlockWin.openFlag && selWin.openFlag && !baloon.activeSelf);
+		// The unlock's button sends its success to its own object.
+		icon.catSkillUnlockWindow.gameObject.AddComponent<BuyDiamondButton>().category = Shop.SkillUnlock;
+		icon.catSkillUnlockWindow.SendMessage("BuySuccess");
+		Engine.Frame();
+		Assert.True(Orm.GetDataItem(C.Cat, 2, 0).state07 == 1 && !unlockWin.openFlag && !On(icon.skillLockSprite));
 
 		icon.item = Orm.GetDataItem(C.Cat, 2, 1);
 		icon.item.state07 = 1;
