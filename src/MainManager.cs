@@ -41,6 +41,14 @@ public class MainManager : MonoBehaviour {
 		playButton = GetComponent<PlayButton>();
 		SetBGMVolume(BGMVolume);
 		SetSEVolume(SEVolume);
+		ContactManager.ContactFlag = true;
+	}
+
+	// ミュートでなければBGMを流す
+	void Start() {
+		if (!SaveData.instance.data.muteFlag) {
+			bgm.Play();
+		}
 	}
 
 	// ケージのわんこが替わったらサーバーへ送る

@@ -67,8 +67,9 @@ public class SettingTests {
 		se.onChange.Add(s.SetSEVolume);
 		bgm.value = 0.25f;
 		se.value = 0.75f;
+		SaveData.instance.Save();
 		TestScene.Start(device);
-		Assert.True(MainManager.instance.bgm.volume == 0.25f && MainManager.instance.se.All(a => a.volume == 0.75f));
+		Assert.True(MainManager.instance.bgm.volume == 0.25f && MainManager.instance.se.All(a => a.volume == 0.75f) && !MainManager.instance.bgm.isPlaying);
 	}
 
 	static Setting.Contents Row(float y, bool dog = false, bool delete = false) {
@@ -98,17 +99,19 @@ public class SettingTests {
 	[Fact]
 	public void TogglesFollowFlagsUnlessFading() {
 		TestScene.Start();
-		GrowthPushComponent.registered = true;
 		Setting s = Panel();
 		MainManager m = MainManager.instance;
 		SaveData.Data d = SaveData.instance.data;
 		m.se[0].Play();
+		Assert.True(m.bgm.isPlaying);
 		Tap(s, "ToggleMute");
 		Assert.True(!m.bgm.isPlaying && !On(s.SoundCheckSprite));
 		Tap(s, "ToggleMute", "ToggleMuteSE", "ToggleNotification", "ToggleBabyNotification", "TogglePushNotification", "ToggleNameDisp", "SetColorBlockSprite");
-		Assert.True(m.bgm.isPlaying && !m.se[0].isPlaying && !On(s.SECheckSprite) && !GrowthPushComponent.registered);
+		Assert.True(m.bgm.isPlaying && !m.se[0].isPlaying && !On(s.SECheckSprite) && GrowthPushComponent.registered);
 		Assert.True(!On(s.lifeNotificationCheckSprite) && On(s.babyNotificationCheckSprite) && On(s.pushNotificationCheckSprite) && !On(s.nameDispCheckSprite) && On(s.ColorCheckSprite));
 		Assert.True(PlayerPrefs.GetInt("SettingNameDispKey") == 0 && d.blockSprite == 1);
+		Tap(s, "TogglePushNotification");
+		Assert.False(GrowthPushComponent.registered || On(s.pushNotificationCheckSprite));
 		d.muteSEFlag = false;
 		Engine.Frame();
 		Assert.True(On(s.SECheckSprite));
@@ -129,27 +132,39 @@ public class SettingTests {
 		SaveData.instance.data.resisteredId = "42";
 		Engine.Frame();
 		Assert.True(id.text == "42" && des.text == "・ Contact ID" && button.text == "Contact");
+		NameInputWindow w = s.nameInputWindow;
+		w.input = TestScene.Add<UIInput>();
+		SaveData.instance.data.userName = "Taro";
 		Tap(s, "SetJpLanguage", "OpenPlivacyPolicy", "OpenNameInputWindow");
 		Engine.Frame();
-		Assert.True(des.text == "・ お問い合わせID" && button.text == "お問い合わせ" && s.nameInputWindow.openFlag);
+		Assert.True(des.text == "・ お問い合わせID" && button.text == "お問い合わせ" && w.openFlag && w.input.value == "Taro");
 		Assert.Equal("http://privacy.example/policy.html", Application.openedUrls.Single());
+		w.input.value = " ";
+		w.SaveName();
+		Assert.True(w.openFlag && SaveData.instance.data.userName == "Taro");
+		w.input.value = " Hanako ";
+		w.SaveName();
+		Assert.False(w.openFlag);
+		Server.GameServer server = TestScene.Server();
+		TestScene.Start(Cross.Android.UserData.ExternalStorageDirectory);
+		MainManager.instance.SaveUserStatus(null, null);
+		TestScene.Until(() => server.Received.Count > 0);
+		server.Stop();
+		Assert.Equal("Hanako", server.Received[0].Form["user_name"]);
 	}
 
 	[Fact]
 	public void ContactFormChecksAddressAndOpensMail() {
 		TestScene.Start();
 		Lang(0, 1);
-		ContactManager.ContactFlag = false;
 		Application.openedUrls.Clear();
 		ContactManager c = TestScene.Add<ContactManager>(x => { Fill(x); F<UILabel>(x, "gmailLabel").text = "例：etc@gmail.com"; });
 		GameObject contact = F<GameObject>(c, "contactButton");
 		UILabel gmail = F<UILabel>(c, "gmailLabel"), shown = F<UILabel>(c, "popupLabel"), des = F<UILabel>(c, "desLabel"), error = F<UILabel>(c, "errorLabel");
 		Assert.Equal("Purchase,Bug report,Other,e.g.：etc@gmail.com", string.Join(",", F<UIPopupList>(c, "popupList").items) + "," + gmail.text);
 		Engine.Frame();
-		Assert.True(shown.text == "Purchase" && !contact.activeSelf);
-		ContactManager.ContactFlag = true;
-		Engine.Frame();
-		Assert.True(contact.activeSelf);
+		c.gameObject.SetActive(false);
+		Assert.True(shown.text == "Purchase" && contact.activeSelf);
 		foreach (string wrong in new[] { "e.g.：etc@gmail.com", "", "@abc" }) {
 			gmail.text = wrong;
 			c.OpenMailer();

@@ -21,7 +21,7 @@ public class SocialTests {
 	static NormalTweetButton Tweet(bool inputFlag, bool twitterOnly, Receiver target) {
 		NormalTweetButton b = TestScene.Add<NormalTweetButton>(c => {
 			c.textLabel = TestScene.Add<UILabel>();
-			c.input = TestScene.Add<UIInput>();
+			c.input = TestScene.Add<UIInput>(i => i.label = c.textLabel);
 			c.errorLabel = TestScene.Add<UILabel>();
 			c.errorWindow = TestScene.Add<MessageWindow>();
 			c.text = "fixed";
@@ -49,7 +49,7 @@ public class SocialTests {
 		Social(false, true, true);
 		NormalTweetButton b = Tweet(true, false, target);
 		Assert.Equal(("fixed", "fixed"), (b.input.value, b.textLabel.text));
-		b.textLabel.text = "typed";
+		b.input.value = "typed";
 		b.gameObject.SendMessage("OnClick");
 		Assert.Equal(new[] { "typed" }, TwitterManager.posts);
 		Assert.Equal(1, target.got);

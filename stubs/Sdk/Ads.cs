@@ -190,7 +190,7 @@ public static class MATBinding {
 }
 
 public static class GrowthPushComponent {
-	public static bool registered = true;
+	public static bool registered;			// off, as the save's push flag starts
 
 	public static void ChangeNotificationFlag() {
 		registered = !registered;

@@ -48,7 +48,18 @@ public class UITexture : UIWidget {
 }
 
 public class UIInput : MonoBehaviour {
-	public string value = string.Empty;
+	public UILabel label;
+	private string current = string.Empty;
+
+	// The value shows on the label.
+	public string value {
+		get { return current; }
+		set {
+			current = value;
+			if (label != null)
+				label.text = value;
+		}
+	}
 
 	public string text {
 		get { return value; }
