@@ -118,7 +118,7 @@ public class UnityAdsButton : MonoBehaviour {
 				if( remainNum > 0 ){
 					// remainNum is the number of watches left before a life is granted.
 					restNumLabel.text = MainManager.Japanese() ? "あと"+remainNum+"回でライフ1つゲット！" : 
-						remainNum + "more videos.";
+						remainNum + " more videos.";
 				}else{
 					restNumLabel.text = MainManager.Japanese() ? "満タン！": 
 						"Complete!";

@@ -9,7 +9,11 @@ public static class WorldManager {
 		Difficult,
 	}
 
-	public static Mode worldMode = Mode.Normal;
+	// ステージマップのモードと同じもの(並びも同じ)
+	public static Mode worldMode {
+		get { return (Mode)StageMapManager.CurrentMode; }
+		set { StageMapManager.CurrentMode = (StageMapManager.Mode)value; }
+	}
 
 	private static List<int> Stars(Mode mode) {
 		return mode == Mode.Normal ? SaveData.instance.data.stageStars : SaveData.instance.stageStarsData.difficult;

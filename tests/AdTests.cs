@@ -111,7 +111,7 @@ public class AdTests {
 	public void HeartMeterInEnglishInCageAndLoadingWindow() {
 		Meter(true, languageEnglish);
 		Engine.Frame();
-		Assert.Equal("3more videos.", rest.text);
+		Assert.Equal("3 more videos.", rest.text);
 		Application.loadedLevelName = "Cage";
 		Engine.Frame();
 		Assert.False(button.activeSelf);

@@ -18,7 +18,6 @@ public class StageTests {
 		StageData.worldNumber = 1;
 		StageData.stageTotal = 100;
 		WorldManager.worldMode = 0;
-		StageMapManager.CurrentMode = 0;
 		DiamondShop.FacebookFlag = false;
 		SaveData.instance.data.stageStars.AddRange(new int[stars]);
 		TestScene.Add<StageSelectManager>(s => s.readyWindow = TestScene.Add<MessageWindow>());
@@ -67,6 +66,8 @@ public class StageTests {
 	[Fact]
 	public void MapStartWithDogIcon() {
 		StageMapManager m = Map(99);
+		BuyDiamondWindow.GetItem(BuyDiamondWindow.Category.DifficultStageUnlock, 1, 3, 0, false);
+		BuyDiamondWindow.GetItem(BuyDiamondWindow.Category.StageUnlock, 1, 1, 0, false);
 		MainManager.instance.GetCatGift(ORMAccess.CategoryType.Cat, 3, 100);
 		Engine.Frame();
 		Assert.Equal(("frame_2_1", 100, "bg_s_2:64", new Vector3(245, 2450), false, true, new Vector3(490, 4900)), (Icon(m, 0).sprite.spriteName, Icon(m, 49).stageIndex, Shown(m.backgroundLoader), m.touchMove.camera.transform.localPosition, On(m.finger), On(m.lastStageParticle), m.lastStageParticle.transform.localPosition));
@@ -78,10 +79,10 @@ public class StageTests {
 		Engine.Frames(30);
 		Assert.Equal(new Vector3(30, 50), cat.localPosition);
 		m = Map(0);
-		StageData.worldNumber = 2;
-		StageMapManager.CurrentMode = StageMapManager.Mode.Difficult;
+		StageData.worldNumber = 0;
+		BuyDiamondWindow.GetItem(BuyDiamondWindow.Category.DifficultStageUnlock, 1, 3, 0, false);
 		Engine.Frame();
-		Assert.Equal(("bg_d_1:64", true, false, Vector3.zero), (Shown(m.backgroundLoader), On(m.finger), On(m.catIcon), m.touchMove.camera.transform.localPosition));
+		Assert.Equal(("bg_d_1:64", true, false, new Vector3(15, 150), false, true), (Shown(m.backgroundLoader), On(m.finger), On(m.catIcon), m.touchMove.camera.transform.localPosition, On(Icon(m, 3).lockIcon), On(Icon(m, 4).lockIcon)));
 	}
 
 	[Fact]
