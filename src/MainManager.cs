@@ -222,7 +222,8 @@ public class MainManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Replaces the local save with the one on the server and reloads the title.
+	/// Writes the save on the server over the local one, puts its dog and bed into the cage and
+	/// reloads the title. What the server does not keep (mutes, hearts, ...) stays this device's.
 	/// </summary>
 	public void LoadDataForcing() {
 		Service.LoadUserStatusJewel12(LoadDataForcingSuccess, null, null, Global.deviceId);
@@ -233,7 +234,7 @@ public class MainManager : MonoBehaviour {
 		if (status == null) {
 			return;
 		}
-		SaveData.Data data = new SaveData.Data();
+		SaveData.Data data = SaveData.instance.data;
 		data.user_id = status.user_id;
 		data.resisteredId = status.resisteredId;
 		data.userName = status.user_name ?? string.Empty;
@@ -257,10 +258,31 @@ public class MainManager : MonoBehaviour {
 		data.crossPoint = items[7];
 		data.movePlus = items[8];
 		data.shuffleNum = items[9];
-		SaveData.instance.data = data;
 		SaveData.instance.stageStarsData.difficult = Numbers(status.user_difficult);
+		PutInCage(ORMAccess.CategoryType.Cat, status.icon_id);
+		PutInCage(ORMAccess.CategoryType.Bed, status.user_level);
+		SaveData.instance.LoadUserCat();
 		SaveData.instance.Save();
 		SceneManager2.instance.Load("Title");
+	}
+
+	// その番号のアイテムをケージのものにする(持っていなければ贈り物として足す)
+	private void PutInCage(ORMAccess.CategoryType category, int itemId) {
+		ORMAccess orm = SaveData.instance.oRMAccess;
+		if (itemId <= 0) {
+			return;
+		}
+		if (orm.GetDataItems(category).Find(i => i.item_id == itemId) == null) {
+			GetCatGift(category, itemId, 0);
+		}
+		Tbl_User_Item current = orm.GetDataItemOne(category, ORMAccess.UseFlagType.Cage1);
+		if (current != null) {
+			current.use_flag = (int)ORMAccess.UseFlagType.None;
+			orm.Update(current);
+		}
+		Tbl_User_Item item = orm.GetDataItems(category).Find(i => i.item_id == itemId);
+		item.use_flag = (int)ORMAccess.UseFlagType.Cage1;
+		orm.Update(item);
 	}
 
 	private static List<int> Numbers(string joined) {
@@ -285,5 +307,7 @@ public class MainManager : MonoBehaviour {
 		public string user_difficult;
 		public string user_items;
 		public string push_flag;
+		public int icon_id;						// ケージのわんこ
+		public int user_level;					// ケージのベッド
 	}
 }

@@ -45,7 +45,7 @@ public class ScreenShotButton : MonoBehaviour {
 	}
 	
 	void Start () {
-		folderPath = "/Pictures/DogLife";	// the storage root's pictures folder, as ScanMedia reads it
+		folderPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + "/DogLife";
 		textureHeight = targetTexture.height;
 	}
 	

@@ -43,6 +43,9 @@ public class DeviceChangeTests {
 		SaveData.instance.data.diamondPoint = 42;
 		SaveData.instance.data.coinNum = 150;
 		SaveData.instance.data.stageStars = new List<int> { 3, 2, 1 };
+		SaveData.instance.data.muteFlag = SaveData.instance.data.muteSEFlag = true;
+		MainManager.instance.GetCatGift(ORMAccess.CategoryType.Cat, 4, 0);
+		MainManager.instance.GetCatGift(ORMAccess.CategoryType.Bed, 2, 0);
 		DeviceChangeCode a = Screen();
 		a.DeviceLoadChangeCode();
 		a.DeviceLoadChangeCode();
@@ -79,12 +82,21 @@ public class DeviceChangeTests {
 		GameServer server = TestScene.Server();
 		string[] got = GetCode(server);
 		DeviceChangeCode b = TakeOver(got[0], got[1]);
+		string root = Cross.Android.UserData.ExternalStorageDirectory;
+		// B's own dog in the cage and block sprite.
+		MainManager.instance.GetCatGift(ORMAccess.CategoryType.Cat, 1, 0);
+		SaveData.instance.data.blockSprite = 1;
 		TestScene.Until(() => b == null);
-
-		SaveData.Data data = SaveData.instance.data;
-		Assert.Equal(new object[] { 42, 150, "3,2,1", got[1] }, new object[] { data.diamondPoint, data.coinNum, string.Join(",", data.stageStars), data.resisteredId });
 		Assert.Equal("Title", Application.loadedLevelName);
 		server.Stop();
+		for (int restart = 0; restart < 2; restart++) {
+			SaveData.Data data = SaveData.instance.data;
+			ORMAccess orm = SaveData.instance.oRMAccess;
+			Assert.Equal(new object[] { 42, 150, "3,2,1", got[1], false, false, 1, 4, 2, 0 }, new object[] { data.diamondPoint, data.coinNum, string.Join(",", data.stageStars), data.resisteredId,
+				data.muteFlag, data.muteSEFlag, data.blockSprite, orm.GetDataItemOne(ORMAccess.CategoryType.Cat, ORMAccess.UseFlagType.Cage1).item_id,
+				orm.GetDataItemOne(ORMAccess.CategoryType.Bed, ORMAccess.UseFlagType.Cage1).item_id, orm.GetDataItem(ORMAccess.CategoryType.Cat, 1, 0).use_flag });
+			TestScene.Start(root);
+		}
 	}
 
 	[Fact]

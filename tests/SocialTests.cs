@@ -118,7 +118,7 @@ public class SocialTests {
 		TestScene.Until(() => window.openFlag);
 
 		Assert.Equal(0f, front.transform.localPosition.y);
-		string folder = UserData.ExternalStorageDirectory + "/Pictures/DogLife";
+		string folder = UserData.ExternalStorageDirectory + Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + "/DogLife";
 		string file = Assert.Single(Directory.GetFiles(folder));
 		DateTime taken = DateTime.ParseExact(Path.GetFileName(file), "yyyy-MM-dd-HH-mm-ss'.png'", CultureInfo.InvariantCulture);
 		Assert.InRange(taken, before, DateTime.Now);
