@@ -61,12 +61,7 @@ public class CageManager : MonoBehaviour {
 		if (next == null) {
 			return false;
 		}
-		if (current != null) {
-			current.use_flag = (int)ORMAccess.UseFlagType.None;
-			orm.Update(current);
-		}
-		next.use_flag = (int)ORMAccess.UseFlagType.Cage1;
-		orm.Update(next);
+		orm.PutInCage(next);
 		catManager.ChangeCatCage();
 		return true;
 	}

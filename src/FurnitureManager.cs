@@ -30,14 +30,8 @@ public class FurnitureManager : MonoBehaviour {
 		if (item == null) {
 			return;
 		}
-		Tbl_User_Item current = orm.GetDataItemOne(category, ORMAccess.UseFlagType.Cage1);
-		if (current != null && current.id != item.id) {
-			current.use_flag = (int)ORMAccess.UseFlagType.None;
-			orm.Update(current);
-		}
-		item.use_flag = (int)ORMAccess.UseFlagType.Cage1;
 		item.pos_x = transform.localPosition.x;
 		item.pos_y = transform.localPosition.y;
-		orm.Update(item);
+		orm.PutInCage(item);
 	}
 }

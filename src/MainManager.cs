@@ -275,14 +275,7 @@ public class MainManager : MonoBehaviour {
 		if (orm.GetDataItems(category).Find(i => i.item_id == itemId) == null) {
 			GetCatGift(category, itemId, 0);
 		}
-		Tbl_User_Item current = orm.GetDataItemOne(category, ORMAccess.UseFlagType.Cage1);
-		if (current != null) {
-			current.use_flag = (int)ORMAccess.UseFlagType.None;
-			orm.Update(current);
-		}
-		Tbl_User_Item item = orm.GetDataItems(category).Find(i => i.item_id == itemId);
-		item.use_flag = (int)ORMAccess.UseFlagType.Cage1;
-		orm.Update(item);
+		orm.PutInCage(orm.GetDataItems(category).Find(i => i.item_id == itemId));
 	}
 
 	private static List<int> Numbers(string joined) {

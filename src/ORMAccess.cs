@@ -67,6 +67,17 @@ public class ORMAccess {
 			db.Update(item);
 		}
 	}
+
+	// その行をカテゴリのケージのものにする(前の行は外す)
+	public void PutInCage(Tbl_User_Item item) {
+		Tbl_User_Item current = GetDataItemOne((CategoryType)item.category, UseFlagType.Cage1);
+		if (current != null && current.id != item.id) {
+			current.use_flag = (int)UseFlagType.None;
+			Update(current);
+		}
+		item.use_flag = (int)UseFlagType.Cage1;
+		Update(item);
+	}
 }
 
 /// <summary>

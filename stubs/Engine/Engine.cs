@@ -64,13 +64,19 @@ namespace UnityEngine {
 			Broadcast("OnApplicationPause", paused);
 		}
 
-		// Sends the message to every running script, with the value where the method takes one.
+		// Sends the message to every running script.
 		internal static void Broadcast(string name, object value) {
-			foreach (Component c in LiveScripts()) {
-				MethodInfo m = FindMethod(c.GetType(), name);
-				if (m != null && Runs(c))
-					Invoke(m, c, m.GetParameters().Length == 0 ? null : new object[] { value });
-			}
+			foreach (Component c in LiveScripts())
+				if (Runs(c))
+					Send(c, name, value);
+		}
+
+		// Calls the named method on the script, with the value where it takes one; false when it has none.
+		internal static bool Send(Component c, string name, object value) {
+			MethodInfo m = FindMethod(c.GetType(), name);
+			if (m != null)
+				Invoke(m, c, m.GetParameters().Length == 0 ? null : new object[] { value });
+			return m != null;
 		}
 
 		// The key reads as pressed during the next frame (Escape is the device's back key).

@@ -245,13 +245,8 @@ namespace UnityEngine {
 			if (!activeInHierarchy)
 				return;
 			bool received = false;
-			foreach (Component c in components.ToArray()) {
-				MethodInfo m = Engine.FindMethod(c.GetType(), methodName);
-				if (m == null)
-					continue;
-				received = true;
-				Engine.Invoke(m, c, m.GetParameters().Length == 0 ? null : new object[] { value });
-			}
+			foreach (Component c in components.ToArray())
+				received |= Engine.Send(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
