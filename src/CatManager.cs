@@ -31,9 +31,7 @@ public class CatManager : MonoBehaviour {
 		catNo = item.item_id;
 		identityNo = item.state03;
 		scale = item.scale / 100f;
-		if (MainManager.instance.catAtlasList != null) {
-			catSprite.atlas = MainManager.instance.catAtlasList.GetAtlas(catNo);
-		}
+		catSprite.atlas = MainManager.instance.catAtlasList.GetAtlas(catNo);
 		catSprite.spriteName = GetImageName(catNo, 1);
 	}
 

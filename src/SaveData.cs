@@ -101,7 +101,7 @@ public class SaveData : MonoBehaviour {
 
 	// ステージの星を記録して保存
 	public void StageSave(int mode, int stageNo, int stars) {
-		List<int> list = (WorldManager.Mode)mode == WorldManager.Mode.Normal ? data.stageStars : stageStarsData.difficult;
+		List<int> list = WorldManager.Stars((WorldManager.Mode)mode);
 		while (list.Count < stageNo) {
 			list.Add(0);
 		}

@@ -15,7 +15,7 @@ public static class WorldManager {
 		set { StageMapManager.CurrentMode = (StageMapManager.Mode)value; }
 	}
 
-	private static List<int> Stars(Mode mode) {
+	public static List<int> Stars(Mode mode) {
 		return mode == Mode.Normal ? SaveData.instance.data.stageStars : SaveData.instance.stageStarsData.difficult;
 	}
 
