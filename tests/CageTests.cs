@@ -3,27 +3,25 @@ using System.Linq;
 using Cross.Android;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 using C = ORMAccess.CategoryType;
 using Shop = BuyDiamondWindow.Category;
 
 public class CageTests {
-	const int JP = MainManager.languageJapanese, EN = MainManager.languageEnglish;
+	const bool JP = true, EN = false;
 	CageManager cage;
 	MessageWindow desc;
 	UISprite food, bowl;
 
 	static ORMAccess Orm { get { return SaveData.instance.oRMAccess; } }
 	static Tbl_User_Item InCage(C c) { return Orm.GetDataItemOne(c, ORMAccess.UseFlagType.Cage1); }
-	static T Add<T>(Action<T> set = null, GameObject p = null) where T : Component { return TestScene.Add(set, p); }
 	static UISprite Sprite(GameObject p, bool on = true) { UISprite s = Add<UISprite>(null, p); s.gameObject.SetActive(on); return s; }
-	static bool On(Component c) { return c.gameObject.activeSelf; }
 	static void Get(Shop s, int id) { BuyDiamondWindow.GetItem(s, id, 1); }
 
-	static void Start(int text = JP, int button = JP) {
+	static void Start(bool text = JP, bool button = JP) {
 		TestScene.Start();
 		VisitManager.VisitMode = false;
-		PlayerPrefs.SetInt(MainManager.settingLanguageKey, text);
-		PlayerPrefs.SetInt(MainManager.settingButtonLanguageKey, button);
+		Language(text, button);
 	}
 
 	void Cage() {

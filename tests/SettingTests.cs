@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 public class SettingTests {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -15,11 +16,6 @@ public class SettingTests {
 			f.SetValue(c, f.FieldType == typeof(GameObject) ? new GameObject(f.Name) : typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(f.FieldType).Invoke(new GameObject(f.Name), null));
 	}
 
-	// 0 is Japanese, 1 English.
-	static void Lang(int text, int button) {
-		PlayerPrefs.SetInt(MainManager.settingLanguageKey, text);
-		PlayerPrefs.SetInt(MainManager.settingButtonLanguageKey, button);
-	}
 
 	static Setting Panel(params Setting.Contents[] rows) {
 		Setting panel = TestScene.Add<Setting>(s => { Fill(s); s.contentsList.AddRange(rows); });
@@ -32,7 +28,6 @@ public class SettingTests {
 			.Select(n => F<UISprite>(s, n + "Label").spriteName.Substring(11)));
 	}
 
-	static bool On(Component c) { return c.gameObject.activeSelf; }
 
 	// Sends each message as the panel's buttons do.
 	static void Tap(Setting s, params string[] m) {
@@ -44,7 +39,7 @@ public class SettingTests {
 	public void PanelStartLanguagesAndVolumes() {
 		string device = TestScene.NewDevice();
 		TestScene.Start(device);
-		Lang(0, 0);
+		Language(true, true);
 		SaveData.instance.data.muteFlag = true;
 		SaveData.instance.data.blockSprite = 1;
 		MainManager.instance.SetSEVolume(0.3f);
@@ -124,7 +119,7 @@ public class SettingTests {
 	[Fact]
 	public void LinksContactIdAndNameWindow() {
 		TestScene.Start();
-		Lang(1, 1);
+		Language(false, false);
 		Application.openedUrls.Clear();
 		Setting s = Panel();
 		UILabel id = F<UILabel>(s, "contactIDLabel"), des = F<UILabel>(s, "desLabel"), button = F<UILabel>(s, "contactButtonLabel");
@@ -156,7 +151,7 @@ public class SettingTests {
 	[Fact]
 	public void ContactFormChecksAddressAndOpensMail() {
 		TestScene.Start();
-		Lang(0, 1);
+		Language(true, false);
 		Application.openedUrls.Clear();
 		ContactManager c = TestScene.Add<ContactManager>(x => { Fill(x); F<UILabel>(x, "gmailLabel").text = "例：etc@gmail.com"; });
 		GameObject contact = F<GameObject>(c, "contactButton");

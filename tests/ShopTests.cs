@@ -15,10 +15,6 @@ public class ShopTests {
 
 	static SaveData.Data D { get { return SaveData.instance.data; } }
 
-	static void Language(bool japanese) {
-		PlayerPrefs.SetInt(MainManager.settingLanguageKey, japanese ? MainManager.languageJapanese : MainManager.languageEnglish);
-	}
-
 	BuyDiamondWindow win;
 	BuyDiamondButton button;
 	UILabel[] labels;
@@ -29,7 +25,7 @@ public class ShopTests {
 	// button selling three hammers for 10 diamonds.
 	void Shop(bool japanese) {
 		TestScene.Start();
-		Language(japanese);
+		TestScene.Language(japanese, japanese);
 		GameObject w = TestScene.Add<MessageWindow>().gameObject;
 		labels = Enumerable.Range(0, 4).Select(i => TestScene.Add<UILabel>(null, w)).ToArray();
 		share = TestScene.Add<UISprite>(null, w).gameObject;
@@ -155,7 +151,7 @@ public class ShopTests {
 	[Fact]
 	public void TabsAndIcons() {
 		TestScene.Start();
-		Language(false);
+		TestScene.Language(false, false);
 		UISprite icon = TestScene.Add<UISprite>(s => s.transform.localScale = new Vector3(100, 50, 1));
 		UILabel label = TestScene.Add<UILabel>();
 		SetTabSprite(icon, C.BackGround);
@@ -168,7 +164,7 @@ public class ShopTests {
 		UpdateTabKeyValue(C.Bed);
 		Assert.Equal(0, PlayerPrefs.GetInt("FurnitureShopTabKey42", -1));
 		Assert.False(GetTabIsNew(C.Bed) || GetTabIsNew(C.Hammer));
-		Language(true);
+		TestScene.Language(true, true);
 		SetTabLabel(label, C.Pool);
 		Assert.Equal("水飲み場", label.text);
 

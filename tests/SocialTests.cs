@@ -13,11 +13,6 @@ public class SocialTests {
 		void Posted() { got++; }
 	}
 
-	static void Language(bool japanese, bool buttonJapanese) {
-		PlayerPrefs.SetInt(MainManager.settingLanguageKey, japanese ? MainManager.languageJapanese : MainManager.languageEnglish);
-		PlayerPrefs.SetInt(MainManager.settingButtonLanguageKey, buttonJapanese ? MainManager.languageJapanese : MainManager.languageEnglish);
-	}
-
 	static NormalTweetButton Tweet(bool inputFlag, bool twitterOnly, Receiver target) {
 		NormalTweetButton b = TestScene.Add<NormalTweetButton>(c => {
 			c.textLabel = TestScene.Add<UILabel>();
@@ -72,14 +67,14 @@ public class SocialTests {
 	public void PostWithoutAppShowsErrorInLanguageAndPostsNothing() {
 		TestScene.Start();
 		Receiver target = TestScene.Add<Receiver>();
-		Language(false, true);
+		TestScene.Language(false, true);
 		Social(false, false, true);
 		NormalTweetButton b = Tweet(true, false, target);
 		b.gameObject.SendMessage("OnClick");
 		Assert.Equal("Not installed!", b.errorLabel.text);
 		Assert.True(b.errorWindow.openFlag);
 
-		Language(true, false);
+		TestScene.Language(true, false);
 		Social(true, true, false);
 		NormalTweetButton line = Tweet(true, false, target);
 		line.gameObject.SendMessage("OnClick");
@@ -103,7 +98,7 @@ public class SocialTests {
 	[Fact]
 	public void ScreenshotIsSavedShownAndReadyToShare() {
 		TestScene.Start();
-		Language(false, true);
+		TestScene.Language(false, true);
 		UITexture texture = TestScene.Add<UITexture>(c => c.height = 400);
 		UIPanel front = TestScene.Add<UIPanel>();
 		MessageWindow window = TestScene.Add<MessageWindow>(m => m.label = TestScene.Add<UILabel>());

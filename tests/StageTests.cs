@@ -1,12 +1,9 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 public class StageTests {
-	static bool On(Component c) {
-		return c.gameObject.activeSelf;
-	}
-
 	static T Off<T>(T c) where T : Component {
 		c.gameObject.SetActive(false);
 		return c;

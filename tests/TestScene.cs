@@ -33,6 +33,16 @@ public static class TestScene {
 		return main;
 	}
 
+	// The text's language and the buttons' (Japanese or English).
+	public static void Language(bool japanese, bool buttonJapanese) {
+		PlayerPrefs.SetInt(MainManager.settingLanguageKey, japanese ? MainManager.languageJapanese : MainManager.languageEnglish);
+		PlayerPrefs.SetInt(MainManager.settingButtonLanguageKey, buttonJapanese ? MainManager.languageJapanese : MainManager.languageEnglish);
+	}
+
+	public static bool On(Component c) {
+		return c.gameObject.activeSelf;
+	}
+
 	// An object holding T, its fields set while inactive as a scene would, then woken.
 	public static T Add<T>(Action<T> set = null, GameObject parent = null) where T : Component {
 		GameObject go = new GameObject(typeof(T).Name);
