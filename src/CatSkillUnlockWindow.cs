@@ -21,8 +21,11 @@ public class CatSkillUnlockWindow : MonoBehaviour {
 
 	// 解放ボタン(同じオブジェクトのBuyDiamondButton)の購入成功
 	void BuySuccess() {
-		catIcon.item.state07 = 1;
-		SaveData.instance.oRMAccess.Update(catIcon.item);
+		// ケージの出し入れはデータベースの行にあるので、今の行に書く
+		ORMAccess orm = SaveData.instance.oRMAccess;
+		Tbl_User_Item row = orm.GetDataItem(ORMAccess.CategoryType.Cat, catIcon.item.item_id, catIcon.item.state03);
+		row.state07 = catIcon.item.state07 = 1;
+		orm.Update(row);
 		window.Close();
 	}
 }

@@ -177,6 +177,8 @@ public class CageTests {
 		CatSkillSelectWindow.UseCat = null;
 		Get(Shop.Cat, 2);
 		Get(Shop.Cat, 2);
+		Get(Shop.Cat, 7);
+		Cage();
 		Tbl_User_Item item = Orm.GetDataItem(C.Cat, 2, 0);
 		item.skill_used_at = DateTime.Now.AddSeconds(-3474.1);
 		Orm.Update(item);
@@ -196,11 +198,13 @@ public class CageTests {
 		icon.SendMessage("SelectCatSkill");
 		Engine.Frame();
 		Assert.True(unlockWin.openFlag && selWin.openFlag && !baloon.activeSelf);
-		// The unlock's button sends its success to its own object.
+		// Dog 7 goes into the cage after the icon took its row; the unlock's button sends its success to its own object.
+		Icon(7, 0, 1).SelectCat();
 		icon.catSkillUnlockWindow.gameObject.AddComponent<BuyDiamondButton>().category = Shop.SkillUnlock;
 		icon.catSkillUnlockWindow.SendMessage("BuySuccess");
 		Engine.Frame();
-		Assert.True(Orm.GetDataItem(C.Cat, 2, 0).state07 == 1 && !unlockWin.openFlag && !On(icon.skillLockSprite));
+		Assert.True(!unlockWin.openFlag && !On(icon.skillLockSprite));
+		Assert.Equal("2 0 1,2 0 0,7 1 0", string.Join(",", Orm.GetDataItems(C.Cat).Select(r => r.item_id + " " + r.use_flag + " " + r.state07)));
 
 		icon.item = Orm.GetDataItem(C.Cat, 2, 1);
 		icon.item.state07 = 1;
