@@ -143,6 +143,7 @@ public class MissionWindow : MonoBehaviour
 
 		if (string.IsNullOrEmpty(window.text) == false)
 		{
+			timer = 0;
 			window.Open();
 		}
 	}

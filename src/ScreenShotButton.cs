@@ -40,7 +40,7 @@ public class ScreenShotButton : MonoBehaviour {
 
 	private string AbsolutePath{
 		get{
-			return AbsoluteFolderPath + "/" + fileName;
+			return (Application.platform == RuntimePlatform.Android ? AbsoluteFolderPath : Application.persistentDataPath) + "/" + fileName;
 		}
 	}
 	
@@ -78,7 +78,10 @@ public class ScreenShotButton : MonoBehaviour {
 					System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(AbsoluteFolderPath);
 				}
 				catch
-				{}
+				{
+					click = false;
+					return;
+				}
 			}
 			string assetPath = "../../../.." + folderPath;
 			path = assetPath + "/" + fileName;

@@ -63,7 +63,7 @@ public static class Service
 			parameterList.Add(bedId.ToString());
 		}
 		JsonOperation request = 
-			JsonManager.Create("http://api.game-server.example:8080/DogLifeWeb/rest/user/updateUserStatus", success, failure, @finally, parameterList.ToArray());
+			JsonManager.Create("https://api.game-server.example:8080/DogLifeWeb/rest/user/updateUserStatus", success, failure, @finally, parameterList.ToArray());
 		request.Start();
 		return request;
 	}
@@ -82,7 +82,7 @@ public static class Service
 	public static JsonOperation LoadUserStatusJewel12(Action<JsonOperation> success, Action<JsonOperation> failure, Action<JsonOperation> @finally, string deviceId)
 	{
 		JsonOperation request = 
-			JsonManager.Create("http://api.game-server.example:8080/DogLifeWeb/rest/user/loadUserStatusJewel12d", 
+			JsonManager.Create("https://api.game-server.example:8080/DogLifeWeb/rest/user/loadUserStatusJewel12d", 
 			                   success, failure, @finally, 
 			                   "device_id", deviceId);
 		request.Start();
@@ -128,7 +128,7 @@ public static class Service
 	public static JsonOperation DeviceLoadChangeCode(Action<JsonOperation> success, Action<JsonOperation> failure, Action<JsonOperation> @finally, string deviceId)
 	{
 		JsonOperation request = 
-			JsonManager.Create("http://api.game-server.example:8080/DogLifeWeb/rest/device/loadChangeCode", 
+			JsonManager.Create("https://api.game-server.example:8080/DogLifeWeb/rest/device/loadChangeCode", 
 			                   success, failure, @finally,
 			                   "device_id", deviceId);
 		request.Start();
@@ -139,7 +139,7 @@ public static class Service
 	                                                      string deviceId, string invitationCode, string changeCode)
 	{
 		JsonOperation request = 
-			JsonManager.Create("http://api.game-server.example:8080/DogLifeWeb/rest/device/executeDeviceChange", 
+			JsonManager.Create("https://api.game-server.example:8080/DogLifeWeb/rest/device/executeDeviceChange", 
 			                   success, failure, @finally,
 			                   "device_id", deviceId,
 			                   "invitation_code", invitationCode,

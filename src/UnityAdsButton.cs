@@ -180,7 +180,7 @@ public class UnityAdsButton : MonoBehaviour {
 		// The count is raised before the request is built, so action_state02 reports the count
 		// including this watch.
 		SaveData.instance.data.unityAdsHeartNum ++;
-		ObveZa.MonoBehaviour.WWW.Json.JsonOperation json = ObveZa.MonoBehaviour.WWW.Json.JsonManager.Create("http://app6.example:8080/DogLifeWeb/rest/history/insertUserAction",new string[]{
+		ObveZa.MonoBehaviour.WWW.Json.JsonOperation json = ObveZa.MonoBehaviour.WWW.Json.JsonManager.Create("https://app6.example:8080/DogLifeWeb/rest/history/insertUserAction",new string[]{
 			"device_id",Global.deviceId,
 			"action_state01",DiamondShop.UnityAdsHeartMaxNum.ToString(),
 			"action_state02",SaveData.instance.data.unityAdsHeartNum.ToString(),

@@ -123,6 +123,13 @@ public class SocialTests {
 		Assert.Equal((string.Empty, folder + "/" + Path.GetFileName(file)), (share.url, share.textureUrl));
 		Assert.Equal("可愛いわんこがいっぱいだよ！\n\nいっしょにあそぼう！！\n\nAndroid\nhttp://share-link.example/UK/S/hdwas\n\niOS\nhttp://share-link.example/UK/S/dgjkf\n\n#doglife_game", share.text);
 		Assert.Equal("シェアする！", label.text);
+
+		// On the iPhone the picture lands in the app's data folder.
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		window.openFlag = false;
+		b.gameObject.SendMessage("OnClick");
+		TestScene.Until(() => window.openFlag);
+		Assert.StartsWith(Application.persistentDataPath + "/", share.textureUrl);
 	}
 
 	[Fact]

@@ -166,6 +166,9 @@ public class StageTests {
 		Assert.Equal(("★Let's defeat the enemy\n★Let's break the loop panel\n[FF0000]★Let's clear the mission in time", "!Boss appearance!", true), (w.window.label.text, w.bossLabel.text, w.window.openFlag));
 		Engine.Frames(121);
 		Assert.False(w.window.openFlag);
+		w.Open();
+		Engine.Frame();
+		Assert.True(w.window.openFlag);
 	}
 
 	[Fact]

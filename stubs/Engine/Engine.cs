@@ -57,6 +57,7 @@ namespace UnityEngine {
 			Time.time = 0;
 			Time.frameCount = 0;
 			Application.loadedLevelName = string.Empty;
+			Application.platform = RuntimePlatform.Android;
 		}
 
 		// The app goes to the background (true) or comes back (false): OnApplicationPause.

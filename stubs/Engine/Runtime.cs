@@ -20,9 +20,8 @@ namespace UnityEngine {
 		public static readonly List<string> openedUrls = new List<string>();
 		public static bool quitRequested;
 
-		public static RuntimePlatform platform {
-			get { return RuntimePlatform.Android; }
-		}
+		// The device's platform; the host may set it.
+		public static RuntimePlatform platform = RuntimePlatform.Android;
 
 		public static bool isPlaying {
 			get { return true; }
