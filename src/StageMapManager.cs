@@ -78,7 +78,7 @@ public class StageMapManager : MonoBehaviour
 
 	private const float UpperOffsetY = 200f;
 
-	private FacebookResult r;
+	private FacebookResult friends;
 
 	public static bool autoNextStageOpen = false;
 
@@ -124,16 +124,15 @@ public class StageMapManager : MonoBehaviour
 	{
 		if (touchMove != null)
 		{
-			// num is the index of the first stage in this world: world 2 with 50 stages per world
-			// starts at 100, so icons show 101 onward.
-			int num = CurrentStageMap.stageMax * WorldManager.GetWorldNumber();
+			// stageOffset is the number of stages before this world: world 2 with 50 stages per
+			// world starts at 100, so icons show 101 onward.
+			int stageOffset = CurrentStageMap.stageMax * WorldManager.GetWorldNumber();
 			// With 50 stages per image and 8 frames, world 2 uses frame 100 / 50 % 8 + 1 = 3.
-			int num2 = num / CurrentStageMap.imageMax % CurrentStageMap.frameMax + 1;
-			int i = 0;
-			for (int count = stageIconManager.stageIconList.Count; i < count; i++)
+			int imageIndex = stageOffset / CurrentStageMap.imageMax % CurrentStageMap.frameMax + 1;
+			for (int i = 0, count = stageIconManager.stageIconList.Count; i < count; i++)
 			{
-				stageIconManager.stageIconList[i].stageIndex = i + 1 + num;
-				stageIconManager.stageIconList[i].imageIndex = num2;
+				stageIconManager.stageIconList[i].stageIndex = i + 1 + stageOffset;
+				stageIconManager.stageIconList[i].imageIndex = imageIndex;
 				stageIconManager.stageIconList[i].stageSelectManager = stageSelectManager;
 				stageIconManager.stageIconList[i].Init();
 				if (lastStageParticle != null && stageIconManager.stageIconList[i].stageIndex == StageData.stageTotal && stageIconManager.stageIconList[i].unlockFlag)
@@ -159,34 +158,33 @@ public class StageMapManager : MonoBehaviour
 
 	private void OldInitStageIcon()
 	{
-		int num = CurrentStageMap.stageMax * WorldManager.GetWorldNumber();
-		int num2 = num / CurrentStageMap.imageMax % CurrentStageMap.frameMax + 1;
+		int stageOffset = CurrentStageMap.stageMax * WorldManager.GetWorldNumber();
+		int imageIndex = stageOffset / CurrentStageMap.imageMax % CurrentStageMap.frameMax + 1;
 		StageIcon stageIcon = null;
 		oldStageIconList.Clear();
 		int stageTotal = WorldManager.GetStageTotal();
 		// Builds copies of the template icons for as many stages as exist, capped at one world's
 		// stageMax.
-		int num3 = (stageTotal <= CurrentStageMap.stageMax) ? stageTotal : CurrentStageMap.stageMax;
-		int num4 = 0;
+		int iconCount = (stageTotal <= CurrentStageMap.stageMax) ? stageTotal : CurrentStageMap.stageMax;
+		int stageIndex = 0;
 		// Number of rows of templates needed: 23 stages with 10 templates gives (23 - 1) / 10 + 1
 		// = 3 rows, each placed CopyOffsetY higher.
-		for (int i = 0; i < (num3 - 1) / stageIconManager.stageIconList.Count + 1; i++)
+		for (int i = 0; i < (iconCount - 1) / stageIconManager.stageIconList.Count + 1; i++)
 		{
-			int j = 0;
-			for (int count = stageIconManager.stageIconList.Count; j < count; j++)
+			for (int j = 0, count = stageIconManager.stageIconList.Count; j < count; j++)
 			{
-				if (!(stageIconManager.stageIconList[j] == null))
+				if (stageIconManager.stageIconList[j] != null)
 				{
-					num4 = j + 1 + num + i * stageIconManager.stageIconList.Count;
-					if (num4 <= stageTotal)
+					stageIndex = j + 1 + stageOffset + i * stageIconManager.stageIconList.Count;
+					if (stageIndex <= stageTotal)
 					{
 						stageIcon = UnityEngine.Object.Instantiate(stageIconManager.stageIconList[j]);
 						stageIcon.transform.parent = stageIconManager.stageIconList[j].transform.parent;
 						stageIcon.transform.localScale = stageIconManager.stageIconList[j].transform.localScale;
-						stageIcon.transform.localPosition = stageIconManager.stageIconList[j].transform.localPosition + Vector3.up * i * 560f;
-						stageIcon.stageIndex = num4;
+						stageIcon.transform.localPosition = stageIconManager.stageIconList[j].transform.localPosition + Vector3.up * i * CopyOffsetY;
+						stageIcon.stageIndex = stageIndex;
 						stageIcon.name = stageIcon.stageIndex.ToString();
-						stageIcon.imageIndex = num2;
+						stageIcon.imageIndex = imageIndex;
 						stageIcon.stageSelectManager = stageSelectManager;
 						stageIcon.Init();
 						oldStageIconList.Add(stageIcon);
@@ -196,11 +194,10 @@ public class StageMapManager : MonoBehaviour
 		}
 		// The drag limit sits UpperOffsetY above the top copy, so at least one icon must have been
 		// created.
-		oldDragUpper.transform.localPosition = new Vector3(0f, oldStageIconList[oldStageIconList.Count - 1].transform.localPosition.y + 200f, 0f);
-		int k = 0;
-		for (int count2 = stageIconManager.stageIconList.Count; k < count2; k++)
+		oldDragUpper.transform.localPosition = new Vector3(0f, oldStageIconList[oldStageIconList.Count - 1].transform.localPosition.y + UpperOffsetY, 0f);
+		for (int k = 0, count = stageIconManager.stageIconList.Count; k < count; k++)
 		{
-			if (!(stageIconManager.stageIconList[k] == null))
+			if (stageIconManager.stageIconList[k] != null)
 			{
 				stageIconManager.stageIconList[k].gameObject.SetActive(false);
 			}
@@ -213,17 +210,16 @@ public class StageMapManager : MonoBehaviour
 	private void InitTouchMovePos()
 	{
 		stageSelectManager.targetStageIcon = null;
-		int num = WorldManager.GetStageNumber();
+		int stageNumber = WorldManager.GetStageNumber();
 		// After the final stage is cleared the stage number runs one past the total, so it is
 		// stepped back to keep the view on the last existing icon of this world.
-		if (WorldManager.GetStageTotal() == WorldManager.GetStageStarsCount() && WorldManager.GetStageTotal() < num && WorldManager.GetWorldNumber() == (WorldManager.GetStageTotal() - 1) / CurrentStageMap.stageMax)
+		if (WorldManager.GetStageTotal() == WorldManager.GetStageStarsCount() && WorldManager.GetStageTotal() < stageNumber && WorldManager.GetWorldNumber() == (WorldManager.GetStageTotal() - 1) / CurrentStageMap.stageMax)
 		{
-			num--;
+			stageNumber--;
 		}
-		int i = 0;
-		for (int count = stageIconManager.stageIconList.Count; i < count; i++)
+		for (int i = 0, count = stageIconManager.stageIconList.Count; i < count; i++)
 		{
-			if (stageIconManager.stageIconList[i].stageIndex == num)
+			if (stageIconManager.stageIconList[i].stageIndex == stageNumber)
 			{
 				stageSelectManager.targetStageIcon = stageIconManager.stageIconList[i];
 				break;
@@ -237,8 +233,8 @@ public class StageMapManager : MonoBehaviour
 		pos = stageSelectManager.targetStageIcon.transform.localPosition;
 		// The offset is the negated icon position scaled by the icon root, so moving the camera or
 		// panel by it brings the target icon into view.
-		pos.x = 0f - pos.x;
-		pos.y = 0f - pos.y;
+		pos.x = -pos.x;
+		pos.y = -pos.y;
 		pos *= stageIconManager.transform.localScale.x;
 		if (touchMove != null)
 		{
@@ -257,7 +253,7 @@ public class StageMapManager : MonoBehaviour
 			oldDraggablePanel.gameObject.transform.localPosition = pos;
 			Vector4 baseClipRegion = oldDraggablePanel.baseClipRegion;
 			// The clip region shifts opposite to the panel so the visible area stays on screen.
-			baseClipRegion.y = 0f - pos.y;
+			baseClipRegion.y = -pos.y;
 			oldDraggablePanel.baseClipRegion = baseClipRegion;
 			AnalyticsManager.SendScreenView("EventMap");
 		}
@@ -286,7 +282,7 @@ public class StageMapManager : MonoBehaviour
 			stageIcon.sprite.gameObject.SetActive(false);
 		}
 		// The rotation's oncomplete calls PlayStageParticle after 1.5 s, during the lock's shrink.
-		iTween.RotateTo(stageIcon.lockIcon.gameObject, iTween.Hash("z", 720, "time", 1f, "delay", 0.5f, "oncomplete", "PlayStageParticle", "oncompletetarget", base.gameObject));
+		iTween.RotateTo(stageIcon.lockIcon.gameObject, iTween.Hash("z", 720, "time", 1f, "delay", 0.5f, "oncomplete", "PlayStageParticle", "oncompletetarget", gameObject));
 		iTween.ScaleTo(stageIcon.lockIcon.gameObject, iTween.Hash("x", 0, "y", 0, "z", 0, "time", 1.5f, "delay", 0.5f));
 	}
 
@@ -321,7 +317,7 @@ public class StageMapManager : MonoBehaviour
 
 	private void InitCatIcon()
 	{
-		if (!(catIcon == null))
+		if (catIcon != null)
 		{
 			// The cat is hidden until at least one stage has stars.
 			if (SaveData.instance.data.stageStars.Count <= 0)
@@ -330,13 +326,13 @@ public class StageMapManager : MonoBehaviour
 				return;
 			}
 			catIcon.ChangeCatCage();
-			catScale = (float)catIcon.catSprite.width * stageIconManager.transform.localScale.x;
-			float num = catScale * 3f;
+			catScale = catIcon.catSprite.width * stageIconManager.transform.localScale.x;
+			float distance = catScale * 3f;
 			pos = stageSelectManager.targetStageIcon.transform.localPosition;
 			// Offsets the cat by a random amount between -3 and -1.5 cat widths on each axis from
 			// the target icon.
-			pos.x += num * 0.5f * UnityEngine.Random.value - num;
-			pos.y += num * 0.5f * UnityEngine.Random.value - num;
+			pos.x += distance * 0.5f * UnityEngine.Random.value - distance;
+			pos.y += distance * 0.5f * UnityEngine.Random.value - distance;
 			pos.z = catIcon.transform.localPosition.z;
 			catIcon.transform.localPosition = pos;
 			// Walls are half the background size, converted into the icon root's scale.
@@ -347,42 +343,42 @@ public class StageMapManager : MonoBehaviour
 
 	public void MoveCatIconPoint(Vector3 pos)
 	{
-		if (!(catIcon == null))
+		if (catIcon != null)
 		{
 			// Stops one cat width short of the touch point, on the side the cat is coming from.
-			pos.x = ((!(pos.x > catIcon.transform.localPosition.x)) ? (pos.x + catScale) : (pos.x - catScale));
+			pos.x = !(pos.x > catIcon.transform.localPosition.x) ? pos.x + catScale : pos.x - catScale;
 			catIcon.SetTouchVelocity(pos, false);
 		}
 	}
 
 	private void SetFacebookIcon()
 	{
-		// Facebook pictures are only shown in world mode 0 and when there are icons to attach them
+		// Facebook pictures are only shown in normal mode and when there are icons to attach them
 		// to.
-		if (DiamondShop.FacebookFlag && (int)WorldManager.worldMode == 0 && FB.IsLoggedIn && stageIconManager.stageIconList != null && stageIconManager.stageIconList.Count > 0)
+		if (DiamondShop.FacebookFlag && WorldManager.worldMode == WorldManager.Mode.Normal && FB.IsLoggedIn && stageIconManager.stageIconList != null && stageIconManager.stageIconList.Count > 0)
 		{
 			FacebookManager.PostScore(SaveData.instance.data.stageStars.Count, null);
 			FacebookManager.GetPicture(FacebookManager.Fields.me.ToString(), FacebookManager.PictureType.normal, GetMe);
 		}
 	}
 
-	private void GetMe(string id, FBResult p)
+	private void GetMe(string id, FBResult picture)
 	{
-		int num = SaveData.instance.data.stageStars.Count;
+		int clearedCount = SaveData.instance.data.stageStars.Count;
 		// Once every stage is cleared there is no next stage, so the picture moves back to the
 		// last icon instead of one past the end.
-		if (num == StageData.stageTotal)
+		if (clearedCount == StageData.stageTotal)
 		{
-			num = StageData.stageTotal - 1;
+			clearedCount = StageData.stageTotal - 1;
 		}
 		int count = stageIconManager.stageIconList.Count;
-		int num2 = ((count == 0) ? 0 : (num % count));
+		int iconIndex = (count == 0) ? 0 : clearedCount % count;
 		// Shows the player's picture on the icon for their next stage: stage count 12 with 50
 		// icons lands on icon 12 (the 13th stage), and only when that stage falls within this
 		// world's range of icons.
-		if (num2 < count && stageIconManager.stageIconList[num2] != null && !p.Texture.isBogus() && StageData.worldNumber * count <= num && num < (StageData.worldNumber + 1) * count)
+		if (iconIndex < count && stageIconManager.stageIconList[iconIndex] != null && !picture.Texture.isBogus() && StageData.worldNumber * count <= clearedCount && clearedCount < (StageData.worldNumber + 1) * count)
 		{
-			stageIconManager.stageIconList[num2].SetFriendIcon(p.Texture);
+			stageIconManager.stageIconList[iconIndex].SetFriendIcon(picture.Texture);
 		}
 		GetFriend();
 	}
@@ -396,18 +392,17 @@ public class StageMapManager : MonoBehaviour
 	{
 		if (fbr != null)
 		{
-			r = FBResultCustom.Deserialize(fbr);
-			if (r != null && r.data != null && r.data.Length > 0)
+			friends = FBResultCustom.Deserialize(fbr);
+			if (friends != null && friends.data != null && friends.data.Length > 0)
 			{
 				List<string> list = new List<string>();
-				int i = 0;
-				for (int num = r.data.Length; i < num; i++)
+				for (int i = 0, count = friends.data.Length; i < count; i++)
 				{
 					// Leaves the player out so their own picture is not requested a second time as
 					// a friend.
-					if (!(r.data[i].user == null) && !(r.data[i].user.id == FB.UserId))
+					if (friends.data[i].user != null && friends.data[i].user.id != FB.UserId)
 					{
-						list.Add(r.data[i].user.id);
+						list.Add(friends.data[i].user.id);
 					}
 				}
 				FacebookManager.GetPicture(FacebookManager.PictureType.normal, GetPictureResult, list.ToArray());
@@ -415,33 +410,33 @@ public class StageMapManager : MonoBehaviour
 		}
 	}
 
-	private void GetPictureResult(string id, FBResult p)
+	private void GetPictureResult(string id, FBResult picture)
 	{
-		// Relies on the friend list stored in r by GetFriendResult; callbacks that arrive before
-		// it is filled do nothing.
-		if (r == null || r.data == null || r.data.Length <= 0)
+		// Relies on the friend list stored in friends by GetFriendResult; callbacks that arrive
+		// before it is filled do nothing.
+		if (friends == null || friends.data == null || friends.data.Length <= 0)
 		{
 			return;
 		}
-		for (int i = 0; i < r.data.Length; i++)
+		for (int i = 0; i < friends.data.Length; i++)
 		{
-			Debug.Log(r.data[i].first_name);
-			if (r.data[i].user == null || !(r.data[i].user.id == id))
+			Debug.Log(friends.data[i].first_name);
+			if (friends.data[i].user == null || friends.data[i].user.id != id)
 			{
 				continue;
 			}
-			int num = r.data[i].score;
-			if (num == StageData.stageTotal)
+			int score = friends.data[i].score;
+			if (score == StageData.stageTotal)
 			{
-				num = StageData.stageTotal - 1;
+				score = StageData.stageTotal - 1;
 			}
 			int count = stageIconManager.stageIconList.Count;
-			int num2 = ((count == 0) ? 0 : (num % count));
+			int iconIndex = (count == 0) ? 0 : score % count;
 			// Friend scores are placed by the same rule as the player's own picture: the score
 			// modulo the icon count, kept only when it falls inside the current world.
-			if (num2 < count && stageIconManager.stageIconList[num2] != null && !p.Texture.isBogus() && StageData.worldNumber * count <= num && num < (StageData.worldNumber + 1) * count)
+			if (iconIndex < count && stageIconManager.stageIconList[iconIndex] != null && !picture.Texture.isBogus() && StageData.worldNumber * count <= score && score < (StageData.worldNumber + 1) * count)
 			{
-				stageIconManager.stageIconList[num2].SetFriendIcon(p.Texture);
+				stageIconManager.stageIconList[iconIndex].SetFriendIcon(picture.Texture);
 			}
 			// Each call is for a single id, so the search stops at the first matching entry.
 			break;
