@@ -20,8 +20,8 @@ public class BowlManager : FurnitureManager
 		}
 		else
 		{
-			var datas = SaveData.instance.oRMAccess.GetDataItemOne(ORMAccess.CategoryType.Food, ORMAccess.UseFlagType.Cage1);
-			foodNo = datas == null ? -1 : datas.item_id;
+			var item = SaveData.instance.oRMAccess.GetDataItemOne(ORMAccess.CategoryType.Food, ORMAccess.UseFlagType.Cage1);
+			foodNo = item == null ? -1 : item.item_id;
 		}
 
 		ChangeSprite(itemNo);

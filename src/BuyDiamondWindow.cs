@@ -361,8 +361,7 @@ public class BuyDiamondWindow : MonoBehaviour
 	/// </summary>
 	static public void SendUserItemsData(int itemCategory, int itemId, int stageNumber, int itemNum, int itemBefore, int itemAfter, int diamondValue, int diamondBefore, int diamondAfter)
 	{
-		ObveZa.MonoBehaviour.WWW.Json.JsonOperation jsonOperation = null;
-		jsonOperation = ObveZa.MonoBehaviour.WWW.Json.JsonManager.Create(
+		ObveZa.MonoBehaviour.WWW.Json.JsonOperation jsonOperation = ObveZa.MonoBehaviour.WWW.Json.JsonManager.Create(
 			"http://api.dog-game.example:8080/DogLifeWeb/rest/history/insertUserItems",
 			new string[]{
 				"device_id", Global.deviceId,

@@ -100,8 +100,7 @@ public class ContactManager : MonoBehaviour {
 			// setting.
 			popupList.items.Clear() ;
 
-			List<string> list = new List<string>();
-			list = !MainManager.Japanese(true) ? PopupListEN : PopupListJP;
+			List<string> list = !MainManager.Japanese(true) ? PopupListEN : PopupListJP;
 			
 			for(int i=0, cnt = list.Count; i<cnt; i++) {
 				
@@ -245,8 +244,7 @@ public class ContactManager : MonoBehaviour {
 		// -----メール本文を作る-----
 		// 説明文を出す
 		string body = string.Empty ;
-		List<string> tmpPopupList = new List<string>() ;
-		tmpPopupList = !MainManager.Japanese(true) ? PopupListEN : PopupListJP;
+		List<string> tmpPopupList = !MainManager.Japanese(true) ? PopupListEN : PopupListJP;
 		// The template is found by matching the shown choice to the list text, so the list
 		// language and the popup label must agree; if nothing matches, the body starts empty.
 		for(int i=0, cnt = tmpPopupList.Count; i<cnt; i++) {

@@ -23,7 +23,7 @@ public class PlayButton : MonoBehaviour {
 		loadedList.Clear();
 
 		for(int spot = 0; spot < 1; ++spot) {
-			spotList.Add((int)spot+1);
+			spotList.Add(spot+1);
 			loadedList.Add (false);
 			initList.Add (false);
 		}

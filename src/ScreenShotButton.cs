@@ -45,7 +45,7 @@ public class ScreenShotButton : MonoBehaviour {
 	}
 	
 	void Start () {
-		folderPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + "/DogLife";
+		folderPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + "/" + folderName;
 		textureHeight = targetTexture.height;
 	}
 	
@@ -75,7 +75,7 @@ public class ScreenShotButton : MonoBehaviour {
 			{
 				try
 				{
-					System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(AbsoluteFolderPath);
+					System.IO.Directory.CreateDirectory(AbsoluteFolderPath);
 				}
 				catch
 				{
